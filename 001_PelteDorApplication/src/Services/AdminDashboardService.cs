@@ -88,8 +88,8 @@ public class AdminDashboardService
         // month.
         var targetMonth = month != null && DateTime.TryParse(month + "-01", out var dt) ? dt : DateTime.Today;
         var startDate = new DateTime(targetMonth.Year, targetMonth.Month, 1);
-        // Example: "2026-02" gives 2026-02-01 to 2026-02-28.
-        var endDate = startDate.AddMonths(1).AddDays(-1);
+        // Example: "2026-02" gives 2026-02-01 00:00 to the last instant of 2026-02-28.
+        var endDate = startDate.AddMonths(1).AddTicks(-1);
 
         // Each month has its own cache key, so counts for a month may lag for up to an hour.
         var cacheKey = $"admin-stats-{startDate:yyyy-MM}";

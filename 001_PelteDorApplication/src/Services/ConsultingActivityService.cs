@@ -62,19 +62,16 @@ public class ConsultingActivityService
     }
 
     /// <summary>
-    /// Builds a new entity that carries only the id, outcome, follow-up date and UpdatedAt. Every
-    /// other field stays at its default, so which columns get overwritten depends on the
-    /// repository's update. The outcome is not validated or trimmed.
+    /// Changes only the outcome and follow-up date of the stored activity; the other columns keep
+    /// their values. The outcome is not validated or trimmed.
     /// </summary>
     public async Task UpdateAsync(int id, string outcome, DateTime? nextFollowupDate, CancellationToken ct = default)
     {
-        var activity = new ConsultingActivity
-        {
-            Id = id,
-            Outcome = outcome,
-            NextFollowupDate = nextFollowupDate,
-            UpdatedAt = DateTime.UtcNow
-        };
+        var activity = await _repository.GetByIdAsync(id, ct)
+            ?? throw new KeyNotFoundException($"상담 활동 ID {id}를 찾을 수 없습니다.");
+        activity.Outcome = outcome;
+        activity.NextFollowupDate = nextFollowupDate;
+        activity.UpdatedAt = DateTime.UtcNow;
         await _repository.UpdateAsync(activity, ct);
     }
 }

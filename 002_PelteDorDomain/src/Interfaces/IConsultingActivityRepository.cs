@@ -9,6 +9,7 @@ public interface IConsultingActivityRepository
 {
     Task<int> CreateAsync(ConsultingActivity activity, CancellationToken cancellationToken = default);
     Task<IEnumerable<ConsultingActivity>> GetAllAsync(CancellationToken cancellationToken = default);
+    Task<ConsultingActivity?> GetByIdAsync(int id, CancellationToken cancellationToken = default);
     Task<IEnumerable<ConsultingActivity>> GetByClientIdAsync(int clientId, CancellationToken cancellationToken = default);
     /// <summary>
     /// Activities that still have a follow-up to do.

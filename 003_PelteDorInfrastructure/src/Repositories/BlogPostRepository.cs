@@ -48,7 +48,7 @@ public class BlogPostRepository : BaseRepository, IBlogPostRepository
     /// page is 1-based: page 3 with pageSize 10 gives offset 20. Page 0 or below yields a negative
     /// offset, which PostgreSQL rejects.
     /// </summary>
-    public async Task<(IEnumerable<BlogPost> Items, int Total)> GetPublishedPagedAsync(
+    public async Task<(IEnumerable<BlogPost> Items, int TotalCount)> GetPublishedPagedAsync(
         int page, int pageSize, int? categoryId = null, CancellationToken cancellationToken = default)
     {
         using var conn = Conn();
@@ -117,7 +117,7 @@ public class BlogPostRepository : BaseRepository, IBlogPostRepository
               """);
     }
 
-    public async Task<(IEnumerable<BlogPost> Items, int Total)> GetAdminPagedAsync(
+    public async Task<(IEnumerable<BlogPost> Items, int TotalCount)> GetAdminPagedAsync(
         int page, int pageSize, CancellationToken cancellationToken = default)
     {
         using var conn = Conn();
@@ -144,7 +144,7 @@ public class BlogPostRepository : BaseRepository, IBlogPostRepository
     /// <summary>
     /// Lists only archived posts, most recently archived first.
     /// </summary>
-    public async Task<(IEnumerable<BlogPost> Items, int Total)> GetArchivedPagedAsync(
+    public async Task<(IEnumerable<BlogPost> Items, int TotalCount)> GetArchivedPagedAsync(
         int page, int pageSize, CancellationToken cancellationToken = default)
     {
         using var conn = Conn();

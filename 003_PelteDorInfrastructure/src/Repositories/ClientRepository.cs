@@ -36,9 +36,7 @@ public class ClientRepository : BaseRepository, IClientRepository
         // Null or empty search turns the search filter off; otherwise it is a case-insensitive
         // substring match. A % or _ typed by the user keeps its wildcard meaning.
         var searchLike = string.IsNullOrEmpty(search) ? null : $"%{search}%";
-        // The null test uses Search but matching uses SearchLike; with an empty string Search is
-        // not null while SearchLike is, so the ILIKE tests get null and match no rows.
-        using var reader = await conn.QueryMultipleAsync(sql, new { Status = status, Search = search, SearchLike = searchLike, PageSize = pageSize, Offset = offset });
+        using var reader = await conn.QueryMultipleAsync(sql, new { Status = status, Search = searchLike, SearchLike = searchLike, PageSize = pageSize, Offset = offset });
         var items = (await reader.ReadAsync<Client>()).ToList();
         // The result sets must be read in the order the statements appear: the page first, then
         // the count.

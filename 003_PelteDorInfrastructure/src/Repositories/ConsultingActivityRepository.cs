@@ -25,16 +25,24 @@ public class ConsultingActivityRepository : BaseRepository, IConsultingActivityR
     public async Task<IEnumerable<ConsultingActivity>> GetAllAsync(CancellationToken cancellationToken = default)
     {
         using var conn = Conn();
-        var sql = @"SELECT id, client_id, activity_type, activity_date, activity_time, assigned_consultant, description, outcome, next_followup_date, notes, created_at, updated_at
+        var sql = @"SELECT id, client_id, activity_type, activity_date, activity_time, assigned_consultant AS assigned_consultant_id, description, outcome, next_followup_date, notes, created_at, updated_at
               FROM consulting_activities ORDER BY activity_date DESC";
         // Returns every row with no paging, newest activity_date first.
         return await conn.QueryAsync<ConsultingActivity>(sql);
     }
 
+    public async Task<ConsultingActivity?> GetByIdAsync(int id, CancellationToken cancellationToken = default)
+    {
+        using var conn = Conn();
+        var sql = @"SELECT id, client_id, activity_type, activity_date, activity_time, assigned_consultant AS assigned_consultant_id, description, outcome, next_followup_date, notes, created_at, updated_at
+              FROM consulting_activities WHERE id = @Id";
+        return await conn.QueryFirstOrDefaultAsync<ConsultingActivity>(sql, new { Id = id });
+    }
+
     public async Task<IEnumerable<ConsultingActivity>> GetByClientIdAsync(int clientId, CancellationToken cancellationToken = default)
     {
         using var conn = Conn();
-        var sql = @"SELECT id, client_id, activity_type, activity_date, activity_time, assigned_consultant, description, outcome, next_followup_date, notes, created_at, updated_at
+        var sql = @"SELECT id, client_id, activity_type, activity_date, activity_time, assigned_consultant AS assigned_consultant_id, description, outcome, next_followup_date, notes, created_at, updated_at
               FROM consulting_activities WHERE client_id = @ClientId ORDER BY activity_date DESC";
         return await conn.QueryAsync<ConsultingActivity>(sql, new { ClientId = clientId });
     }
@@ -42,7 +50,7 @@ public class ConsultingActivityRepository : BaseRepository, IConsultingActivityR
     public async Task<IEnumerable<ConsultingActivity>> GetPendingFollowupsAsync(CancellationToken cancellationToken = default)
     {
         using var conn = Conn();
-        var sql = @"SELECT id, client_id, activity_type, activity_date, activity_time, assigned_consultant, description, outcome, next_followup_date, notes, created_at, updated_at
+        var sql = @"SELECT id, client_id, activity_type, activity_date, activity_time, assigned_consultant AS assigned_consultant_id, description, outcome, next_followup_date, notes, created_at, updated_at
               FROM consulting_activities WHERE next_followup_date IS NOT NULL AND next_followup_date <= CURRENT_DATE
               ORDER BY next_followup_date ASC";
         return await conn.QueryAsync<ConsultingActivity>(sql);
@@ -51,7 +59,7 @@ public class ConsultingActivityRepository : BaseRepository, IConsultingActivityR
     public async Task<IEnumerable<ConsultingActivity>> GetByConsultantAsync(int consultantId, DateTime fromDate, CancellationToken cancellationToken = default)
     {
         using var conn = Conn();
-        var sql = @"SELECT id, client_id, activity_type, activity_date, activity_time, assigned_consultant, description, outcome, next_followup_date, notes, created_at, updated_at
+        var sql = @"SELECT id, client_id, activity_type, activity_date, activity_time, assigned_consultant AS assigned_consultant_id, description, outcome, next_followup_date, notes, created_at, updated_at
               FROM consulting_activities WHERE assigned_consultant = @ConsultantId AND activity_date >= @FromDate
               ORDER BY activity_date DESC";
         return await conn.QueryAsync<ConsultingActivity>(sql, new { ConsultantId = consultantId, FromDate = fromDate });

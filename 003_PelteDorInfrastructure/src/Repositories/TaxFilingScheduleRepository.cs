@@ -23,9 +23,7 @@ public class TaxFilingScheduleRepository : BaseRepository, ITaxFilingScheduleRep
 
     public async Task<IEnumerable<TaxFilingSchedule>> GetAllAsync(CancellationToken cancellationToken = default)
     {
-        // The entity property name differs from assigned_to, so after underscore matching the
-        // value may not be filled into AssignedToId on reads.
-        const string sql = @"SELECT id, client_id, filing_type, due_date, filing_year, status, assigned_to, completed_date, notes, created_at, updated_at
+        const string sql = @"SELECT id, client_id, filing_type, due_date, filing_year, status, assigned_to AS assigned_to_id, completed_date, notes, created_at, updated_at
               FROM tax_filing_schedules ORDER BY due_date DESC";
 
         using var conn = Conn();
@@ -34,7 +32,7 @@ public class TaxFilingScheduleRepository : BaseRepository, ITaxFilingScheduleRep
 
     public async Task<TaxFilingSchedule?> GetByIdAsync(int id, CancellationToken cancellationToken = default)
     {
-        const string sql = @"SELECT id, client_id, filing_type, due_date, filing_year, status, assigned_to, completed_date, notes, created_at, updated_at
+        const string sql = @"SELECT id, client_id, filing_type, due_date, filing_year, status, assigned_to AS assigned_to_id, completed_date, notes, created_at, updated_at
               FROM tax_filing_schedules WHERE id = @Id";
 
         using var conn = Conn();
@@ -43,7 +41,7 @@ public class TaxFilingScheduleRepository : BaseRepository, ITaxFilingScheduleRep
 
     public async Task<IEnumerable<TaxFilingSchedule>> GetByClientIdAsync(int clientId, CancellationToken cancellationToken = default)
     {
-        const string sql = @"SELECT id, client_id, filing_type, due_date, filing_year, status, assigned_to, completed_date, notes, created_at, updated_at
+        const string sql = @"SELECT id, client_id, filing_type, due_date, filing_year, status, assigned_to AS assigned_to_id, completed_date, notes, created_at, updated_at
               FROM tax_filing_schedules WHERE client_id = @ClientId ORDER BY due_date DESC";
 
         using var conn = Conn();
@@ -52,7 +50,7 @@ public class TaxFilingScheduleRepository : BaseRepository, ITaxFilingScheduleRep
 
     public async Task<IEnumerable<TaxFilingSchedule>> GetUpcomingDuesAsync(int daysAhead = 30, CancellationToken cancellationToken = default)
     {
-        const string sql = @"SELECT id, client_id, filing_type, due_date, filing_year, status, assigned_to, completed_date, notes, created_at, updated_at
+        const string sql = @"SELECT id, client_id, filing_type, due_date, filing_year, status, assigned_to AS assigned_to_id, completed_date, notes, created_at, updated_at
               FROM tax_filing_schedules
               WHERE status = 'pending' AND due_date BETWEEN CURRENT_DATE AND CURRENT_DATE + INTERVAL '1 day' * @DaysAhead
               ORDER BY due_date ASC";
@@ -64,7 +62,7 @@ public class TaxFilingScheduleRepository : BaseRepository, ITaxFilingScheduleRep
     public async Task<IEnumerable<TaxFilingSchedule>> GetByStatusAsync(string status, CancellationToken cancellationToken = default)
     {
         // There is no secondary sort, so rows with the same due_date come back in no fixed order.
-        const string sql = @"SELECT id, client_id, filing_type, due_date, filing_year, status, assigned_to, completed_date, notes, created_at, updated_at
+        const string sql = @"SELECT id, client_id, filing_type, due_date, filing_year, status, assigned_to AS assigned_to_id, completed_date, notes, created_at, updated_at
               FROM tax_filing_schedules WHERE status = @Status ORDER BY due_date";
 
         using var conn = Conn();
