@@ -76,7 +76,7 @@ CREATE TABLE IF NOT EXISTS inquiries (
     client_id     INTEGER REFERENCES clients (id) ON DELETE SET NULL,
     admin_memo    TEXT,
     created_at    TIMESTAMPTZ  NOT NULL DEFAULT NOW(),
-    updated_at    TIMESTAMPTZ  NOT NULL DEFAULT NOW()
+    updated_at    TIMESTAMPTZ
 );
 
 CREATE INDEX IF NOT EXISTS ix_inquiries_created_at ON inquiries (created_at DESC);
@@ -130,8 +130,8 @@ CREATE INDEX IF NOT EXISTS ix_consultations_client_id ON consultations (client_i
 CREATE TABLE IF NOT EXISTS portal_users (
     id             SERIAL PRIMARY KEY,
     client_id      INTEGER REFERENCES clients (id) ON DELETE SET NULL,
-    email          VARCHAR(200) NOT NULL UNIQUE,
-    name           VARCHAR(100) NOT NULL,
+    email          VARCHAR(200) UNIQUE,
+    name           VARCHAR(100),
     phone          VARCHAR(50),
     provider       VARCHAR(50)  NOT NULL DEFAULT 'local',
     provider_id    VARCHAR(200),
@@ -207,13 +207,14 @@ CREATE TABLE IF NOT EXISTS tax_filing_schedules (
 CREATE INDEX IF NOT EXISTS ix_tax_filing_schedules_client_id ON tax_filing_schedules (client_id);
 CREATE INDEX IF NOT EXISTS ix_tax_filing_schedules_status_due_date ON tax_filing_schedules (status, due_date);
 
--- activity_time is free text such as 14:30, assigned_consultant holds an admin id
+-- activity_time is a TimeSpan, so interval (time would read back as TimeOnly)
+-- assigned_consultant holds an admin id, left without a foreign key
 CREATE TABLE IF NOT EXISTS consulting_activities (
     id                   SERIAL PRIMARY KEY,
     client_id            INTEGER      NOT NULL REFERENCES clients (id) ON DELETE CASCADE,
     activity_type        VARCHAR(120) NOT NULL,
     activity_date        TIMESTAMP    NOT NULL,
-    activity_time        VARCHAR(20),
+    activity_time        INTERVAL,
     assigned_consultant  INTEGER,
     description          TEXT,
     outcome              TEXT,
