@@ -2,6 +2,7 @@ using FastEndpoints;
 using System.Reflection;
 using PelteDor.Infrastructure;
 using PelteDor.Application;
+using PelteDor.Application.Utils;
 using PelteDor.Web.Services;
 using PelteDor.Web.Logging;
 using PelteDor.Web.Components.Admin.Services;

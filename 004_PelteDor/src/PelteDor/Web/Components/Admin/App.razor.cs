@@ -72,7 +72,7 @@ public class App : ComponentBase
             TertiaryContrastText = "#FFFFFF",
             Surface = "#F5F7FA",
             Background = "#FFFFFF",
-            BackgroundGrey = "#F8F9FB",
+            BackgroundGray = "#F8F9FB",
             DrawerBackground = "#FFFFFF",
             DrawerText = "#424242",
             AppbarBackground = "#FFFFFF",
@@ -99,47 +99,47 @@ public class App : ComponentBase
         },
         Typography = new Typography()
         {
-            Default = new Default()
+            Default = new DefaultTypography()
             {
                 FontSize = ".8125rem",
-                FontWeight = 400,
-                LineHeight = 1.5,
+                FontWeight = "400",
+                LineHeight = "1.5",
             },
-            H1 = new H1()
+            H1 = new H1Typography()
             {
                 FontSize = "1.75rem",
-                FontWeight = 600,
-                LineHeight = 1.2,
+                FontWeight = "600",
+                LineHeight = "1.2",
             },
-            H2 = new H2()
+            H2 = new H2Typography()
             {
                 FontSize = "1.5rem",
-                FontWeight = 600,
-                LineHeight = 1.3,
+                FontWeight = "600",
+                LineHeight = "1.3",
             },
-            H3 = new H3()
+            H3 = new H3Typography()
             {
                 FontSize = "1.25rem",
-                FontWeight = 600,
-                LineHeight = 1.3,
+                FontWeight = "600",
+                LineHeight = "1.3",
             },
-            H4 = new H4()
+            H4 = new H4Typography()
             {
                 FontSize = "1.1rem",
-                FontWeight = 600,
-                LineHeight = 1.4,
+                FontWeight = "600",
+                LineHeight = "1.4",
             },
-            H5 = new H5()
+            H5 = new H5Typography()
             {
                 FontSize = "0.95rem",
-                FontWeight = 500,
-                LineHeight = 1.4,
+                FontWeight = "500",
+                LineHeight = "1.4",
             },
-            H6 = new H6()
+            H6 = new H6Typography()
             {
                 FontSize = "0.85rem",
-                FontWeight = 500,
-                LineHeight = 1.5,
+                FontWeight = "500",
+                LineHeight = "1.5",
             },
         },
     };

@@ -69,7 +69,7 @@ public class InquiryTable : ComponentBase
                 table.AddMarkupContent(16, "\n                ");
 
                 table.OpenElement(17, "td");
-                table.OpenComponent<MudChip>(18);
+                table.OpenComponent<MudChip<string>>(18);
                 table.AddComponentParameter(19, "Size", Size.Small);
                 table.AddComponentParameter(20, "Color", GetStatusColor(inquiry.Status));
                 table.AddAttribute(21, "ChildContent", (RenderFragment)(chip =>

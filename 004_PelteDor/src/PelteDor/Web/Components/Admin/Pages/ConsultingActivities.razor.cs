@@ -154,10 +154,10 @@ public class ConsultingActivities : ComponentBase
 
         builder.OpenComponent<MudDialog>(110);
         builder.AddComponentParameter(111, "Options", new DialogOptions { MaxWidth = MaxWidth.Small, FullWidth = true });
-        builder.AddComponentParameter(112, "IsVisible", isDialogOpen);
+        builder.AddComponentParameter(112, "Visible", isDialogOpen);
         // This keeps isDialogOpen in step when MudBlazor closes the dialog itself, for example on
         // Escape or a click outside it.
-        builder.AddComponentParameter(113, "IsVisibleChanged", EventCallback.Factory.Create<bool>(this, (bool value) => isDialogOpen = value));
+        builder.AddComponentParameter(113, "VisibleChanged", EventCallback.Factory.Create<bool>(this, (bool value) => isDialogOpen = value));
         builder.AddAttribute(114, "TitleContent", (RenderFragment)(title =>
         {
             title.OpenComponent<MudText>(115);
@@ -263,7 +263,7 @@ public class ConsultingActivities : ComponentBase
             // Overdue (below 0) is Error, 0 to 3 days is Warning, and anything later is Success.
             var chipColor = daysLeft < 0 ? Color.Error : daysLeft <= 3 ? Color.Warning : Color.Success;
 
-            cell.OpenComponent<MudChip>(86);
+            cell.OpenComponent<MudChip<string>>(86);
             cell.AddComponentParameter(87, "Size", Size.Small);
             cell.AddComponentParameter(88, "Color", chipColor);
             cell.AddComponentParameter(89, "Variant", Variant.Filled);

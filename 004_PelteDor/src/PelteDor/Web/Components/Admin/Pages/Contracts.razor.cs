@@ -140,7 +140,7 @@ namespace PelteDor.Web.Components.Admin.Pages
                 builder.AddAttribute(31, "ChildContent", (RenderFragment)(text =>
                 {
                     text.AddContent(32, "월 정기수익: ");
-                    text.OpenComponent<MudChip>(33);
+                    text.OpenComponent<MudChip<string>>(33);
                     text.AddComponentParameter(34, "Size", Size.Small);
                     text.AddComponentParameter(35, "Color", Color.Primary);
                     text.AddComponentParameter(36, "Variant", Variant.Filled);
@@ -265,7 +265,7 @@ namespace PelteDor.Web.Components.Admin.Pages
                 var isActive = !context.Item.EndDate.HasValue || context.Item.EndDate.Value >= DateTime.Today;
                 if (isActive)
                 {
-                    cell.OpenComponent<MudChip>(363);
+                    cell.OpenComponent<MudChip<string>>(363);
                     cell.AddComponentParameter(364, "Size", Size.Small);
                     cell.AddComponentParameter(365, "Color", Color.Success);
                     cell.AddComponentParameter(366, "Variant", Variant.Filled);
@@ -274,7 +274,7 @@ namespace PelteDor.Web.Components.Admin.Pages
                 }
                 else
                 {
-                    cell.OpenComponent<MudChip>(369);
+                    cell.OpenComponent<MudChip<string>>(369);
                     cell.AddComponentParameter(370, "Size", Size.Small);
                     cell.AddComponentParameter(371, "Color", Color.Default);
                     cell.AddComponentParameter(372, "Variant", Variant.Outlined);

@@ -89,10 +89,10 @@ public class RevenueTrackings : ComponentBase
 
         builder.OpenComponent<MudDialog>(18);
         builder.AddComponentParameter(19, "Options", new DialogOptions { MaxWidth = MaxWidth.Small, FullWidth = true });
-        builder.AddComponentParameter(20, "IsVisible", isDialogOpen);
+        builder.AddComponentParameter(20, "Visible", isDialogOpen);
         // Keeps isDialogOpen in step when the dialog closes itself, e.g. through its own close
         // gesture.
-        builder.AddComponentParameter(21, "IsVisibleChanged", EventCallback.Factory.Create<bool>(this, value => isDialogOpen = value));
+        builder.AddComponentParameter(21, "VisibleChanged", EventCallback.Factory.Create<bool>(this, value => isDialogOpen = value));
         builder.AddComponentParameter(22, "TitleContent", (RenderFragment)(title =>
         {
             title.OpenComponent<MudText>(0);
@@ -334,7 +334,7 @@ public class RevenueTrackings : ComponentBase
     private static void AddStatusChip(RenderTreeBuilder builder, int sequence, Color color, string text)
     {
         builder.OpenRegion(sequence);
-        builder.OpenComponent<MudChip>(0);
+        builder.OpenComponent<MudChip<string>>(0);
         builder.AddComponentParameter(1, "Size", Size.Small);
         builder.AddComponentParameter(2, "Color", color);
         builder.AddComponentParameter(3, "Variant", Variant.Filled);

@@ -214,7 +214,7 @@ public class TaxFilingSchedules : ComponentBase
             // colour.
             var chipColor = daysLeft < 0 ? Color.Error : daysLeft <= 7 ? Color.Warning : Color.Success;
 
-            cell.OpenComponent<MudChip>(14);
+            cell.OpenComponent<MudChip<string>>(14);
             cell.AddAttribute(15, "Size", Size.Small);
             cell.AddAttribute(16, "Color", chipColor);
             cell.AddAttribute(17, "Variant", Variant.Filled);
@@ -247,7 +247,7 @@ public class TaxFilingSchedules : ComponentBase
             // null, is treated as pending.
             var completed = context.Item.Status == "completed";
 
-            cell.OpenComponent<MudChip>(29);
+            cell.OpenComponent<MudChip<string>>(29);
             cell.AddAttribute(30, "Size", Size.Small);
             cell.AddAttribute(31, "Color", completed ? Color.Success : Color.Default);
             cell.AddAttribute(32, "Variant", completed ? Variant.Filled : Variant.Outlined);

@@ -199,7 +199,7 @@ public class TaxProfiles : ComponentBase
         builder.AddComponentParameter(11, "Title", "위험도");
         builder.AddComponentParameter(12, "CellTemplate", (RenderFragment<CellContext<TaxProfile>>)(context => cell =>
         {
-            cell.OpenComponent<MudChip>(0);
+            cell.OpenComponent<MudChip<string>>(0);
             cell.AddComponentParameter(1, "Size", Size.Small);
             // The chip shows the raw stored risk code; GetRiskColor only chooses its color.
             cell.AddComponentParameter(2, "Color", GetRiskColor(context.Item.TaxRiskLevel));

@@ -255,7 +255,7 @@ public class ClientList : ComponentBase
             // the other optional columns.
             if (!string.IsNullOrEmpty(c.ServiceType))
             {
-                builder.OpenComponent<MudChip>(11);
+                builder.OpenComponent<MudChip<string>>(11);
                 builder.AddComponentParameter(12, "Size", Size.Small);
                 builder.AddComponentParameter(13, "Color", Color.Primary);
                 builder.AddAttribute(14, "ChildContent", (RenderFragment)(chip => chip.AddContent(15, c.ServiceType)));
@@ -272,7 +272,7 @@ public class ClientList : ComponentBase
             // shows as inactive.
             if (c.Status == "active")
             {
-                builder.OpenComponent<MudChip>(19);
+                builder.OpenComponent<MudChip<string>>(19);
                 builder.AddComponentParameter(20, "Size", Size.Small);
                 builder.AddComponentParameter(21, "Color", Color.Success);
                 builder.AddAttribute(22, "ChildContent", (RenderFragment)(chip => chip.AddContent(23, "활성")));
@@ -280,7 +280,7 @@ public class ClientList : ComponentBase
             }
             else
             {
-                builder.OpenComponent<MudChip>(24);
+                builder.OpenComponent<MudChip<string>>(24);
                 builder.AddComponentParameter(25, "Size", Size.Small);
                 builder.AddComponentParameter(26, "Color", Color.Default);
                 builder.AddAttribute(27, "ChildContent", (RenderFragment)(chip => chip.AddContent(28, "비활성")));

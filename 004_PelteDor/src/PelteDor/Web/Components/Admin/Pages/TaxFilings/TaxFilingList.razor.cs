@@ -51,13 +51,13 @@ public partial class TaxFilingList : ComponentBase
         catch (Exception ex) { Snackbar.Add($"오류: {ex.Message}", Severity.Error); }
     }
 
-    private async Task<IEnumerable<Client>> SearchClients(string? value)
+    private async Task<IEnumerable<Client>> SearchClients(string? value, CancellationToken token)
     {
         try
         {
             // Only the first page of 100 matches is offered, so clients beyond that must be found
             // with a narrower search term.
-            var (items, _) = await ClientClient.GetPagedAsync(1, 100, null, value);
+            var (items, _) = await ClientClient.GetPagedAsync(1, 100, null, value, token);
             return items;
         }
         catch

@@ -1,0 +1,11 @@
+// The compiled pages in this folder, registered so that Razor Pages discovers them.
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Pages_Index), @"mvc.1.0.razor-page", @"/Pages/Index.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Pages_Inquiry), @"mvc.1.0.razor-page", @"/Pages/Inquiry.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Pages_Privacy), @"mvc.1.0.razor-page", @"/Pages/Privacy.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Pages_Services), @"mvc.1.0.razor-page", @"/Pages/Services.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Pages_Sitemap), @"mvc.1.0.razor-page", @"/Pages/Sitemap.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Pages_Terms), @"mvc.1.0.razor-page", @"/Pages/Terms.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Pages_Portal_Index), @"mvc.1.0.razor-page", @"/Pages/Portal/Index.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Pages_Portal_Login), @"mvc.1.0.razor-page", @"/Pages/Portal/Login.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Pages_Portal_Register), @"mvc.1.0.razor-page", @"/Pages/Portal/Register.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Pages_Portal_ExternalCallback), @"mvc.1.0.razor-page", @"/Pages/Portal/ExternalCallback.cshtml")]

@@ -1,0 +1,2 @@
+// Imported by the admin services; it declares no types yet.
+namespace PelteDor.Application.Interfaces { }

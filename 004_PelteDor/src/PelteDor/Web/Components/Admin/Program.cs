@@ -1,0 +1,53 @@
+using Microsoft.AspNetCore.Components.Authorization;
+using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
+using MudBlazor.Services;
+using PelteDor.Web.Components.Admin.Services;
+using PelteDor.Web.Components.Admin.Services.AdminClients;
+
+// The browser start of the admin pages. It registers what the components inject, mirroring the
+// server's Program.cs, which registers the same services for prerendering.
+var builder = WebAssemblyHostBuilder.CreateDefault(args);
+
+builder.Services.AddMudServices(config =>
+{
+    config.SnackbarConfiguration.HideTransitionDuration = 400;
+    config.SnackbarConfiguration.ShowTransitionDuration = 300;
+    config.PopoverOptions.ThrowOnDuplicateProvider = false;
+});
+
+builder.Services.AddAuthorizationCore();
+builder.Services.AddCascadingAuthenticationState();
+builder.Services.AddScoped<ITokenStore, TokenStore>();
+builder.Services.AddScoped<ILocalStorageService, LocalStorageService>();
+builder.Services.AddScoped<CustomAuthenticationStateProvider>();
+builder.Services.AddScoped<AuthenticationStateProvider>(sp => sp.GetRequiredService<CustomAuthenticationStateProvider>());
+
+builder.Services.AddScoped<TokenRefreshHandler>();
+builder.Services.AddHttpClient<IApiClient, ApiClient>();
+// The clients call both "client?page=1" and "/api/contract"; with the API folder as base address
+// the first resolves to /peltedor/api/client, and the second reaches /api/contract, which the
+// server also answers because it strips the /peltedor base only when present.
+var apiBaseAddress = new Uri(new Uri(builder.HostEnvironment.BaseAddress), "api/");
+void AddApiClient<TClient, TImplementation>()
+    where TClient : class
+    where TImplementation : class, TClient
+{
+    builder.Services.AddHttpClient<TClient, TImplementation>(client => client.BaseAddress = apiBaseAddress)
+        .AddHttpMessageHandler<TokenRefreshHandler>();
+}
+AddApiClient<IAdminDashboardClient, AdminDashboardClient>();
+AddApiClient<IInquiryBrowserClient, InquiryBrowserClient>();
+AddApiClient<IClientBrowserClient, ClientBrowserClient>();
+AddApiClient<ITaxFilingBrowserClient, TaxFilingBrowserClient>();
+AddApiClient<IFaqBrowserClient, FaqBrowserClient>();
+AddApiClient<IAnnouncementBrowserClient, AnnouncementBrowserClient>();
+AddApiClient<IBlogBrowserClient, BlogBrowserClient>();
+AddApiClient<ICategoryBrowserClient, CategoryBrowserClient>();
+AddApiClient<ITaxProfileBrowserClient, TaxProfileBrowserClient>();
+AddApiClient<ITaxFilingScheduleBrowserClient, TaxFilingScheduleBrowserClient>();
+AddApiClient<IConsultingActivityBrowserClient, ConsultingActivityBrowserClient>();
+AddApiClient<IContractBrowserClient, ContractBrowserClient>();
+AddApiClient<IRevenueTrackingBrowserClient, RevenueTrackingBrowserClient>();
+AddApiClient<ICommonCodeBrowserClient, CommonCodeBrowserClient>();
+
+await builder.Build().RunAsync();
