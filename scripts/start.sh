@@ -1,0 +1,14 @@
+#!/usr/bin/env bash
+# Starts the local PostgreSQL, the stand-in for the sign-in providers and Telegram (stubs/) on
+# 127.0.0.1:5090, and the server on http://127.0.0.1:5080/peltedor/ (Development settings).
+set -euo pipefail
+cd "$(dirname "$0")/.."
+bash scripts/db.sh
+dotnet build PelteDor.sln -v q -nologo
+mkdir -p logs
+dotnet stubs/PelteDor.Stubs/bin/Debug/net10.0/PelteDor.Stubs.dll --urls http://127.0.0.1:5090 \
+  --Telegram:LogFile="$PWD/logs/telegram-stub.jsonl" > logs/stub.log 2>&1 &
+stub=$!
+trap 'kill $stub 2>/dev/null || true' EXIT
+cd 004_PelteDor
+ASPNETCORE_ENVIRONMENT=Development dotnet run --no-build --project PelteDor.Web.csproj --urls http://127.0.0.1:5080
