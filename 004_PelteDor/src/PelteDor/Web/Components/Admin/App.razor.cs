@@ -170,6 +170,9 @@ public class App : ComponentBase
 
         builder.AddMarkupContent(12, "\n    ");
         builder.OpenComponent<Routes>(13);
+        // Routes runs in the browser, where the stored admin token is, so AuthorizeRouteView sees
+        // the signed-in user.
+        builder.AddComponentRenderMode(Microsoft.AspNetCore.Components.Web.RenderMode.InteractiveWebAssembly);
         builder.CloseComponent();
 
         // Scripts come after Routes so that the component markup exists in the DOM before the
