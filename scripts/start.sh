@@ -10,5 +10,14 @@ dotnet stubs/PelteDor.Stubs/bin/Debug/net10.0/PelteDor.Stubs.dll --urls http://1
   --Telegram:LogFile="$PWD/logs/telegram-stub.jsonl" > logs/stub.log 2>&1 &
 stub=$!
 trap 'kill $stub 2>/dev/null || true' EXIT
+# Each sign-in provider points at the stand-in, with a local client id and secret.
+stub_url=http://127.0.0.1:5090
+for provider in Google Naver Kakao; do
+  lower=${provider,,}
+  export Authentication__${provider}__ClientId=local-$lower Authentication__${provider}__ClientSecret=local-$lower-secret \
+    Authentication__${provider}__AuthorizationEndpoint=$stub_url/$lower/authorize Authentication__${provider}__TokenEndpoint=$stub_url/$lower/token
+done
+export Authentication__Google__UserInformationEndpoint=$stub_url/google/userinfo \
+  Authentication__Naver__UserInformationEndpoint=$stub_url/naver/me Authentication__Kakao__UserInformationEndpoint=$stub_url/kakao/me
 cd 004_PelteDor
 ASPNETCORE_ENVIRONMENT=Development dotnet run --no-build --project PelteDor.Web.csproj --urls http://127.0.0.1:5080

@@ -162,8 +162,8 @@ var portalAuth = builder.Services.AddAuthentication(opts =>
     opts.Cookie.SecurePolicy = isProduction
         ? Microsoft.AspNetCore.Http.CookieSecurePolicy.Always
         : Microsoft.AspNetCore.Http.CookieSecurePolicy.SameAsRequest;
-    opts.LoginPath = "/peltedor/portal/login";
-    opts.AccessDeniedPath = "/peltedor/portal/login";
+    opts.LoginPath = "/portal/login";
+    opts.AccessDeniedPath = "/portal/login";
     // With sliding expiration, a request past the halfway point of the 7 days reissues the cookie.
     // For example, a request on day 4 gives a fresh 7-day lifetime.
     opts.SlidingExpiration = true;
@@ -181,6 +181,16 @@ var portalAuth = builder.Services.AddAuthentication(opts =>
         : Microsoft.AspNetCore.Http.CookieSecurePolicy.SameAsRequest;
 });
 
+// Outside production the providers' correlation cookie follows the request scheme, like the portal
+// cookies, so a sign-in over plain HTTP keeps it.
+void UseLocalCorrelationCookie(Microsoft.AspNetCore.Authentication.RemoteAuthenticationOptions opts)
+{
+    if (isProduction)
+        return;
+    opts.CorrelationCookie.SecurePolicy = Microsoft.AspNetCore.Http.CookieSecurePolicy.SameAsRequest;
+    opts.CorrelationCookie.SameSite = Microsoft.AspNetCore.Http.SameSiteMode.Lax;
+}
+
 var googleClientId = builder.Configuration["Authentication:Google:ClientId"];
 var googleClientSecret = builder.Configuration["Authentication:Google:ClientSecret"];
 // Each provider is registered only when both its id and secret are non-blank. A missing pair
@@ -193,7 +203,11 @@ if (!string.IsNullOrWhiteSpace(googleClientId) && !string.IsNullOrWhiteSpace(goo
         opts.SignInScheme = "PortalExternal";
         opts.ClientId = googleClientId;
         opts.ClientSecret = googleClientSecret;
-        opts.CallbackPath = "/peltedor/portal/signin-google";
+        opts.CallbackPath = "/portal/signin-google";
+        opts.AuthorizationEndpoint = builder.Configuration["Authentication:Google:AuthorizationEndpoint"] ?? GoogleDefaults.AuthorizationEndpoint;
+        opts.TokenEndpoint = builder.Configuration["Authentication:Google:TokenEndpoint"] ?? GoogleDefaults.TokenEndpoint;
+        opts.UserInformationEndpoint = builder.Configuration["Authentication:Google:UserInformationEndpoint"] ?? GoogleDefaults.UserInformationEndpoint;
+        UseLocalCorrelationCookie(opts);
     });
 }
 
@@ -206,10 +220,11 @@ if (!string.IsNullOrWhiteSpace(naverClientId) && !string.IsNullOrWhiteSpace(nave
         opts.SignInScheme = "PortalExternal";
         opts.ClientId = naverClientId;
         opts.ClientSecret = naverClientSecret;
-        opts.CallbackPath = "/peltedor/portal/signin-naver";
-        opts.AuthorizationEndpoint = "https://nid.naver.com/oauth2.0/authorize";
-        opts.TokenEndpoint = "https://nid.naver.com/oauth2.0/token";
-        opts.UserInformationEndpoint = "https://openapi.naver.com/v1/nid/me";
+        opts.CallbackPath = "/portal/signin-naver";
+        UseLocalCorrelationCookie(opts);
+        opts.AuthorizationEndpoint = builder.Configuration["Authentication:Naver:AuthorizationEndpoint"] ?? "https://nid.naver.com/oauth2.0/authorize";
+        opts.TokenEndpoint = builder.Configuration["Authentication:Naver:TokenEndpoint"] ?? "https://nid.naver.com/oauth2.0/token";
+        opts.UserInformationEndpoint = builder.Configuration["Authentication:Naver:UserInformationEndpoint"] ?? "https://openapi.naver.com/v1/nid/me";
         // Saved tokens go into the authentication properties and so travel in the PortalExternal
         // cookie.
         opts.SaveTokens = true;
@@ -250,10 +265,11 @@ if (!string.IsNullOrWhiteSpace(kakaoClientId) && !string.IsNullOrWhiteSpace(kaka
         opts.SignInScheme = "PortalExternal";
         opts.ClientId = kakaoClientId;
         opts.ClientSecret = kakaoClientSecret;
-        opts.CallbackPath = "/peltedor/portal/signin-kakao";
-        opts.AuthorizationEndpoint = "https://kauth.kakao.com/oauth/authorize";
-        opts.TokenEndpoint = "https://kauth.kakao.com/oauth/token";
-        opts.UserInformationEndpoint = "https://kapi.kakao.com/v2/user/me";
+        opts.CallbackPath = "/portal/signin-kakao";
+        UseLocalCorrelationCookie(opts);
+        opts.AuthorizationEndpoint = builder.Configuration["Authentication:Kakao:AuthorizationEndpoint"] ?? "https://kauth.kakao.com/oauth/authorize";
+        opts.TokenEndpoint = builder.Configuration["Authentication:Kakao:TokenEndpoint"] ?? "https://kauth.kakao.com/oauth/token";
+        opts.UserInformationEndpoint = builder.Configuration["Authentication:Kakao:UserInformationEndpoint"] ?? "https://kapi.kakao.com/v2/user/me";
         opts.SaveTokens = true;
         opts.Events = new Microsoft.AspNetCore.Authentication.OAuth.OAuthEvents
         {

@@ -97,22 +97,22 @@ using Microsoft.AspNetCore.Mvc
     <div class=""alert alert-secondary"">
         가입 흐름은 다음 단계에서 이메일/전화번호 검증과 소셜 로그인으로 확장합니다.
     </div>
-    <form method=""post"" class=""row g-3"">
+");if (!string.IsNullOrWhiteSpace(Model.ErrorMessage)) { WriteLiteral("    <div class=\"alert alert-danger\">"); Write(Model.ErrorMessage); WriteLiteral("</div>\r\n"); }WriteLiteral(@"    <form method=""post"" class=""row g-3"">");Write(Html.AntiForgeryToken());WriteLiteral(@"
         <div class=""col-md-6"">
             <label class=""form-label"">이름</label>
-            <input class=""form-control"" asp-for=""Name"" />
+            <input class=""form-control"" name=""Name"" />
         </div>
         <div class=""col-md-6"">
             <label class=""form-label"">연락처</label>
-            <input class=""form-control"" asp-for=""Phone"" />
+            <input class=""form-control"" name=""Phone"" />
         </div>
         <div class=""col-12"">
             <label class=""form-label"">이메일</label>
-            <input class=""form-control"" asp-for=""Email"" />
+            <input class=""form-control"" name=""Email"" />
         </div>
         <div class=""col-12"">
             <label class=""form-label"">비밀번호</label>
-            <input class=""form-control"" asp-for=""Password"" type=""password"" />
+            <input class=""form-control"" name=""Password"" type=""password"" />
         </div>
         <div class=""col-12"">
             <button class=""btn btn-dark"" type=""submit"">가입하기</button>

@@ -24,6 +24,7 @@ namespace AspNetCoreGeneratedDocument
 #nullable restore
 #line (1,2)-(5,33) "D:\Projects\PelteDor\PelteDor.Web\Pages\Sitemap.cshtml"
 
+Layout = null;
 Response.ContentType = "application/xml";
 
 #line default

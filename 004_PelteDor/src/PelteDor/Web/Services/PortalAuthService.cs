@@ -32,12 +32,14 @@ public class PortalAuthService
     public const string CookieScheme = "PortalCookie";
 
     private readonly PortalUserService _portalUsers;
+    private readonly ClientService _clients;
     private readonly PortalAuthOptions _options;
     private readonly PasswordHasher<PortalUser> _passwordHasher = new();
 
-    public PortalAuthService(PortalUserService portalUsers, IOptions<PortalAuthOptions> options)
+    public PortalAuthService(PortalUserService portalUsers, ClientService clients, IOptions<PortalAuthOptions> options)
     {
         _portalUsers = portalUsers;
+        _clients = clients;
         _options = options.Value;
     }
 
@@ -72,12 +74,23 @@ public class PortalAuthService
     }
 
     /// <summary>
-    /// Creates a local account with a hashed password and returns its id.
+    /// Creates a local account with a hashed password, linked to the client with that email or
+    /// phone when one exists, and returns its id.
     /// </summary>
-    public Task<int> RegisterLocalAsync(string name, string email, string? phone, string password, CancellationToken ct = default)
+    public async Task<int> RegisterLocalAsync(string name, string email, string? phone, string password, CancellationToken ct = default)
     {
         var passwordHash = _passwordHasher.HashPassword(new PortalUser { Provider = "local", Email = email }, password);
-        return _portalUsers.RegisterLocalAsync(name, email, phone, passwordHash, null, ct);
+        return await _portalUsers.RegisterLocalAsync(name, email, phone, passwordHash, await FindClientIdAsync(email, phone, ct), ct);
+    }
+
+    /// <summary>
+    /// The id of the client with this email, else of the one with this phone, or null.
+    /// </summary>
+    public async Task<int?> FindClientIdAsync(string? email, string? phone, CancellationToken ct = default)
+    {
+        var client = (string.IsNullOrWhiteSpace(email) ? null : await _clients.GetByEmailAsync(email.Trim(), ct))
+            ?? (string.IsNullOrWhiteSpace(phone) ? null : await _clients.GetByPhoneAsync(phone.Trim(), ct));
+        return client?.Id;
     }
 
     public Task SignInAsync(HttpContext httpContext, PortalUser user)
