@@ -6,8 +6,11 @@ cd "$(dirname "$0")/.."
 bash scripts/db.sh
 dotnet build PelteDor.sln -v q -nologo
 mkdir -p logs
+# Telegram goes to the stand-in: a test bot token, the business chat and the system (error) chat.
+export Telegram__ApiBaseUrl=http://127.0.0.1:5090 Telegram__BotToken=123456:local-test-token \
+  Telegram__ChatId=-1001 Telegram__SystemChatId=-1002
 dotnet stubs/PelteDor.Stubs/bin/Debug/net10.0/PelteDor.Stubs.dll --urls http://127.0.0.1:5090 \
-  --Telegram:LogFile="$PWD/logs/telegram-stub.jsonl" > logs/stub.log 2>&1 &
+  --Telegram:BotToken="$Telegram__BotToken" --Telegram:LogFile="$PWD/logs/telegram-stub.jsonl" > logs/stub.log 2>&1 &
 stub=$!
 trap 'kill $stub 2>/dev/null || true' EXIT
 cd 004_PelteDor

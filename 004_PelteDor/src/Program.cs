@@ -64,7 +64,8 @@ builder.Host.UseSerilog((context, config) =>
     // Only Error and Fatal events reach the chat. Information and Warning stay in console and
     // file.
     if (!string.IsNullOrEmpty(telegramToken) && !string.IsNullOrEmpty(telegramChatId))
-        config.WriteTo.Sink(new TelegramSink(telegramToken, telegramChatId), LogEventLevel.Error);
+        config.WriteTo.Sink(new TelegramSink(telegramToken, telegramChatId,
+            TelegramNotificationService.ApiBaseUrl(context.Configuration)), LogEventLevel.Error);
 });
 
 builder.Services.AddControllers();
@@ -449,6 +450,8 @@ using (var scope = app.Services.CreateScope())
         var connFactory = scope.ServiceProvider.GetRequiredService<PelteDor.Domain.Interfaces.IDbConnectionFactory>();
         var migrator = new MigrationRunner(cs, connFactory);
         await migrator.RunAsync();
+        // The first operator account comes from settings (AdminAccount:Username/Password).
+        await scope.ServiceProvider.GetRequiredService<AuthService>().EnsureAdminAccountAsync();
     }
     catch (Exception ex)
     {

@@ -17,11 +17,13 @@ public class TelegramSink : ILogEventSink
 
     private readonly string _botToken;
     private readonly string _chatId;
+    private readonly string _apiBaseUrl;
 
-    public TelegramSink(string botToken, string chatId)
+    public TelegramSink(string botToken, string chatId, string apiBaseUrl = "https://api.telegram.org")
     {
         _botToken = botToken;
         _chatId = chatId;
+        _apiBaseUrl = apiBaseUrl;
     }
 
     public void Emit(LogEvent logEvent)
@@ -49,7 +51,7 @@ public class TelegramSink : ILogEventSink
         try
         {
             await Http.PostAsJsonAsync(
-                $"https://api.telegram.org/bot{_botToken}/sendMessage",
+                $"{_apiBaseUrl}/bot{_botToken}/sendMessage",
                 new { chat_id = _chatId, text, parse_mode = "HTML", disable_web_page_preview = true });
         }
         catch

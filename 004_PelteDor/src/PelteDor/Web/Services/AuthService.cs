@@ -1,6 +1,7 @@
 using System.Security.Claims;
 using System.Text;
 using Microsoft.AspNetCore.Identity;
+using Microsoft.Extensions.Caching.Memory;
 using Microsoft.IdentityModel.JsonWebTokens;
 using Microsoft.IdentityModel.Tokens;
 using PelteDor.Domain.Entities;
@@ -9,8 +10,7 @@ using PelteDor.Domain.Interfaces;
 namespace PelteDor.Web.Services;
 
 /// <summary>
-/// Tokens handed to the admin client after a successful login; ExpiresIn is in seconds. No refresh
-/// token is issued yet, so RefreshToken is empty and the client signs in again on expiry.
+/// Tokens handed to the admin client after a successful login or refresh; ExpiresIn is in seconds.
 /// </summary>
 public record AdminTokenResponse(string AccessToken, string RefreshToken, int ExpiresIn);
 
@@ -24,15 +24,35 @@ public class AuthService
     public const string Issuer = "peltedor-admin";
     public const string Audience = "peltedor-admin-client";
     private static readonly TimeSpan AccessTokenLifetime = TimeSpan.FromHours(1);
+    private static readonly TimeSpan RefreshTokenLifetime = TimeSpan.FromDays(7);
 
     private readonly IAdminUserRepository _adminUsers;
     private readonly IConfiguration _configuration;
+    private readonly IMemoryCache _cache;
     private readonly PasswordHasher<AdminUser> _passwordHasher = new();
 
-    public AuthService(IAdminUserRepository adminUsers, IConfiguration configuration)
+    public AuthService(IAdminUserRepository adminUsers, IConfiguration configuration, IMemoryCache cache)
     {
         _adminUsers = adminUsers;
         _configuration = configuration;
+        _cache = cache;
+    }
+
+    /// <summary>
+    /// Creates the operator account from AdminAccount:Username and AdminAccount:Password when both
+    /// are set and no account has that username; an existing account is left as it is.
+    /// </summary>
+    public async Task EnsureAdminAccountAsync()
+    {
+        var username = _configuration["AdminAccount:Username"];
+        var password = _configuration["AdminAccount:Password"];
+        if (string.IsNullOrWhiteSpace(username) || string.IsNullOrEmpty(password)
+            || await _adminUsers.GetByUsernameAsync(username) != null)
+            return;
+
+        var user = new AdminUser { Username = username };
+        user.PasswordHash = _passwordHasher.HashPassword(user, password);
+        await _adminUsers.CreateAsync(user);
     }
 
     /// <summary>
@@ -53,8 +73,32 @@ public class AuthService
             await _adminUsers.UpdatePasswordHashAsync(user.Id, _passwordHasher.HashPassword(user, password));
 
         await _adminUsers.UpdateLastLoginAtAsync(user.Id);
-        return new AdminTokenResponse(CreateAccessToken(user), "", (int)AccessTokenLifetime.TotalSeconds);
+        return IssueTokens(user);
     }
+
+    /// <summary>
+    /// Trades a refresh token for a new pair. Each refresh token works once; null when it is
+    /// unknown, used or expired, or its account is gone.
+    /// </summary>
+    public async Task<AdminTokenResponse?> RefreshAsync(string refreshToken, CancellationToken ct = default)
+    {
+        var key = RefreshKey(refreshToken);
+        if (!_cache.TryGetValue(key, out int userId))
+            return null;
+        _cache.Remove(key);
+
+        var user = await _adminUsers.GetByIdAsync(userId);
+        return user == null ? null : IssueTokens(user);
+    }
+
+    private AdminTokenResponse IssueTokens(AdminUser user)
+    {
+        var refreshToken = Base64UrlEncoder.Encode(System.Security.Cryptography.RandomNumberGenerator.GetBytes(32));
+        _cache.Set(RefreshKey(refreshToken), user.Id, RefreshTokenLifetime);
+        return new AdminTokenResponse(CreateAccessToken(user), refreshToken, (int)AccessTokenLifetime.TotalSeconds);
+    }
+
+    private static string RefreshKey(string refreshToken) => $"admin-refresh:{refreshToken}";
 
     private string CreateAccessToken(AdminUser user)
     {

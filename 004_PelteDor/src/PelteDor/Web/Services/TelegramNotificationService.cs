@@ -31,6 +31,7 @@ public class TelegramNotificationService : ITelegramNotificationService
     private readonly string? _botToken;
     private readonly string? _chatId;
     private readonly string? _systemChatId;
+    private readonly string _apiBaseUrl;
 
     public TelegramNotificationService(HttpClient http, IConfiguration configuration, ILogger<TelegramNotificationService> logger)
     {
@@ -39,7 +40,12 @@ public class TelegramNotificationService : ITelegramNotificationService
         _botToken = configuration["Telegram:BotToken"];
         _chatId = configuration["Telegram:ChatId"];
         _systemChatId = configuration["Telegram:SystemChatId"];
+        _apiBaseUrl = ApiBaseUrl(configuration);
     }
+
+    /// <summary>Telegram:ApiBaseUrl (a local stand-in in development), else the real Bot API.</summary>
+    public static string ApiBaseUrl(IConfiguration configuration)
+        => (configuration["Telegram:ApiBaseUrl"] is { Length: > 0 } url ? url : "https://api.telegram.org").TrimEnd('/');
 
     public bool IsConfigured => !string.IsNullOrWhiteSpace(_botToken) && !string.IsNullOrWhiteSpace(_chatId);
 
@@ -60,7 +66,7 @@ public class TelegramNotificationService : ITelegramNotificationService
         try
         {
             var response = await _http.PostAsJsonAsync(
-                $"https://api.telegram.org/bot{_botToken}/sendMessage",
+                $"{_apiBaseUrl}/bot{_botToken}/sendMessage",
                 new { chat_id = chatId, text, parse_mode = "HTML", disable_web_page_preview = true },
                 ct);
             if (response.IsSuccessStatusCode)

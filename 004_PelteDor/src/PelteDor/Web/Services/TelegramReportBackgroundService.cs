@@ -5,7 +5,8 @@ namespace PelteDor.Web.Services;
 /// <summary>
 /// Sends the daily report every morning at 09:00 Korea time, covering the previous day, and on
 /// Mondays also the weekly report for the previous Monday-to-Sunday week. Does nothing when
-/// Telegram is not configured.
+/// Telegram is not configured. Telegram:ReportEvery (a time span, for a trial run) sends both
+/// reports that often instead.
 /// </summary>
 public class TelegramReportBackgroundService : BackgroundService
 {
@@ -14,11 +15,13 @@ public class TelegramReportBackgroundService : BackgroundService
 
     private readonly IServiceScopeFactory _scopeFactory;
     private readonly ILogger<TelegramReportBackgroundService> _logger;
+    private readonly TimeSpan? _every;
 
-    public TelegramReportBackgroundService(IServiceScopeFactory scopeFactory, ILogger<TelegramReportBackgroundService> logger)
+    public TelegramReportBackgroundService(IServiceScopeFactory scopeFactory, ILogger<TelegramReportBackgroundService> logger, IConfiguration configuration)
     {
         _scopeFactory = scopeFactory;
         _logger = logger;
+        _every = configuration.GetValue<TimeSpan?>("Telegram:ReportEvery");
     }
 
     protected override async Task ExecuteAsync(CancellationToken stoppingToken)
@@ -35,6 +38,8 @@ public class TelegramReportBackgroundService : BackgroundService
             var next = new DateTimeOffset(DateOnly.FromDateTime(now.DateTime).ToDateTime(SendTime), KoreaOffset);
             if (next <= now)
                 next = next.AddDays(1);
+            if (_every is { } every)
+                next = now + every;
 
             try
             {
@@ -65,9 +70,10 @@ public class TelegramReportBackgroundService : BackgroundService
         var daily = await reports.BuildDailyReportAsync(today.AddDays(-1), ct);
         await telegram.SendMessageAsync(TelegramReportService.FormatDailyMessage(daily), ct);
 
-        if (today.DayOfWeek == DayOfWeek.Monday)
+        if (today.DayOfWeek == DayOfWeek.Monday || _every != null)
         {
-            var weekly = await reports.BuildWeeklyReportAsync(today.AddDays(-7), ct);
+            // The last whole Monday-to-Sunday week; on a Monday that is the one starting 7 days ago.
+            var weekly = await reports.BuildWeeklyReportAsync(today.AddDays(-7 - ((int)today.DayOfWeek + 6) % 7), ct);
             await telegram.SendMessageAsync(TelegramReportService.FormatWeeklyMessage(weekly), ct);
         }
     }

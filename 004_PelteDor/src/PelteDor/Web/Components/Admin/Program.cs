@@ -17,7 +17,9 @@ builder.Services.AddMudServices(config =>
 
 builder.Services.AddAuthorizationCore();
 builder.Services.AddCascadingAuthenticationState();
-builder.Services.AddScoped<ITokenStore, TokenStore>();
+// One store for the pages and for TokenRefreshHandler, which IHttpClientFactory resolves in a
+// scope of its own.
+builder.Services.AddSingleton<ITokenStore, TokenStore>();
 builder.Services.AddScoped<ILocalStorageService, LocalStorageService>();
 builder.Services.AddScoped<CustomAuthenticationStateProvider>();
 builder.Services.AddScoped<AuthenticationStateProvider>(sp => sp.GetRequiredService<CustomAuthenticationStateProvider>());
