@@ -77,15 +77,14 @@ public class AuthService
     }
 
     /// <summary>
-    /// Trades a refresh token for a new pair. Each refresh token works once; null when it is
-    /// unknown, used or expired, or its account is gone.
+    /// Trades a refresh token for a new pair; null when it is unknown or expired, or its account is
+    /// gone. The old token stays valid until it expires, because the admin client's API calls run
+    /// side by side and each one that meets a 401 refreshes with the token it read.
     /// </summary>
     public async Task<AdminTokenResponse?> RefreshAsync(string refreshToken, CancellationToken ct = default)
     {
-        var key = RefreshKey(refreshToken);
-        if (!_cache.TryGetValue(key, out int userId))
+        if (!_cache.TryGetValue(RefreshKey(refreshToken), out int userId))
             return null;
-        _cache.Remove(key);
 
         var user = await _adminUsers.GetByIdAsync(userId);
         return user == null ? null : IssueTokens(user);

@@ -21,11 +21,12 @@ public class Logout : ComponentBase
 	}
 
 	/// <summary>
-	/// Prerendering is off, so this runs once, in the browser, against the client-side
-	/// authentication state.
+	/// Routes is prerendered on the server, and this page with it; only the browser pass, where the
+	/// tokens are, signs out.
 	/// </summary>
 	protected override async Task OnInitializedAsync()
 	{
+		if (!RendererInfo.IsInteractive) return;
 		await AuthStateProvider.LogoutAsync();
 		// A forced load reloads the whole app instead of navigating in place, so no in-memory
 		// state from the ended session carries over.
