@@ -87,9 +87,10 @@ public class TelegramTests : IClassFixture<TelegramWeb>
     {
         var name = "문의-" + Guid.NewGuid().ToString("N")[..6];
         var submit = await web.Client().PostAsJsonAsync("api/inquiry",
-            new { name, phone = "010-2222-3333", serviceType = "세무기장", message = "기장 <견적> 문의" });
+            new { name, phone = "010-2222-3333", serviceType = "세무기장", message = "기장 <견적> 문의", suppressNotification = true });
         Assert.Equal(HttpStatusCode.OK, submit.StatusCode);
 
+        // An anonymous caller's SuppressNotification does not silence the notice.
         var created = (await web.Texts(TelegramWeb.BusinessChat, t => t.Contains(name))).Single(t => t.Contains(name));
         Assert.Contains("010-2222-3333", created);
         Assert.Contains("세무기장", created);

@@ -40,7 +40,8 @@ public class InquiryController : ControllerBase
                 request.Name, request.Phone, request.ServiceType,
                 request.Message, request.Email,
                 HttpContext.Connection.RemoteIpAddress?.ToString(),
-                request.SuppressNotification);
+                // Only a signed-in operator may skip the notification.
+                request.SuppressNotification && User.Identity?.IsAuthenticated == true);
             return Ok(new { message = "상담 신청이 접수되었습니다." });
         }
         catch (ValidationException ex)
