@@ -41,6 +41,11 @@ public class ConsultingActivityService
         return await _repository.CreateAsync(activity, ct);
     }
 
+    public async Task<ConsultingActivity?> GetByIdAsync(int id, CancellationToken ct = default)
+    {
+        return await _repository.GetByIdAsync(id, ct);
+    }
+
     public async Task<IEnumerable<ConsultingActivity>> GetByClientIdAsync(int clientId, CancellationToken ct = default)
     {
         return await _repository.GetByClientIdAsync(clientId, ct);
@@ -73,5 +78,10 @@ public class ConsultingActivityService
         activity.NextFollowupDate = nextFollowupDate;
         activity.UpdatedAt = DateTime.UtcNow;
         await _repository.UpdateAsync(activity, ct);
+    }
+
+    public async Task DeleteAsync(int id, CancellationToken ct = default)
+    {
+        await _repository.DeleteAsync(id, ct);
     }
 }

@@ -76,4 +76,9 @@ public class ContractService
     {
         return await _repository.GetMonthlyRecurringRevenueAsync(ct);
     }
+
+    public async Task DeleteAsync(int id, CancellationToken ct = default)
+    {
+        await _repository.DeleteAsync(id, ct);
+    }
 }

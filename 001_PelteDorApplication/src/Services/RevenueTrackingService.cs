@@ -41,6 +41,11 @@ public class RevenueTrackingService
         return await _repository.CreateAsync(revenue, ct);
     }
 
+    public async Task<RevenueTracking?> GetByIdAsync(int id, CancellationToken ct = default)
+    {
+        return await _repository.GetByIdAsync(id, ct);
+    }
+
     public async Task<IEnumerable<RevenueTracking>> GetByClientIdAsync(int clientId, CancellationToken ct = default)
     {
         return await _repository.GetByClientIdAsync(clientId, ct);
@@ -76,5 +81,10 @@ public class RevenueTrackingService
     public async Task<decimal> GetTotalRevenueAsync(DateTime startDate, DateTime endDate, CancellationToken ct = default)
     {
         return await _repository.GetTotalRevenueAsync(startDate, endDate, ct);
+    }
+
+    public async Task DeleteAsync(int id, CancellationToken ct = default)
+    {
+        await _repository.DeleteAsync(id, ct);
     }
 }

@@ -75,4 +75,9 @@ public class TaxFilingScheduleService
         var pending = await _repository.GetByStatusAsync("pending", ct);
         return pending.Count();
     }
+
+    public async Task DeleteAsync(int id, CancellationToken ct = default)
+    {
+        await _repository.DeleteAsync(id, ct);
+    }
 }

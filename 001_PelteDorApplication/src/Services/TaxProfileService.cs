@@ -99,4 +99,9 @@ public class TaxProfileService
         var cutoff = today.AddDays(daysAhead);
         return await _repository.GetUpcomingFilingDuesAsync(today, cutoff, ct);
     }
+
+    public async Task DeleteAsync(int id, CancellationToken ct = default)
+    {
+        await _repository.DeleteAsync(id, ct);
+    }
 }

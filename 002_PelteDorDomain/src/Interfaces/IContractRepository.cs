@@ -17,6 +17,7 @@ public interface IContractRepository
     /// </summary>
     Task<IEnumerable<Contract>> GetExpiringContractsAsync(int daysAhead = 30, CancellationToken cancellationToken = default);
     Task UpdateAsync(Contract contract, CancellationToken cancellationToken = default);
+    Task DeleteAsync(int id, CancellationToken cancellationToken = default);
     /// <summary>
     /// A single total monthly amount computed across contracts.
     /// </summary>

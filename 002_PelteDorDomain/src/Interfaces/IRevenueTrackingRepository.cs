@@ -9,6 +9,7 @@ public interface IRevenueTrackingRepository
 {
     Task<int> CreateAsync(RevenueTracking revenue, CancellationToken cancellationToken = default);
     Task<IEnumerable<RevenueTracking>> GetAllAsync(CancellationToken cancellationToken = default);
+    Task<RevenueTracking?> GetByIdAsync(int id, CancellationToken cancellationToken = default);
     Task<IEnumerable<RevenueTracking>> GetByClientIdAsync(int clientId, CancellationToken cancellationToken = default);
     /// <summary>
     /// Entries not yet marked paid.
@@ -20,6 +21,7 @@ public interface IRevenueTrackingRepository
     /// Records payment with the given date, which may differ from the day it is recorded.
     /// </summary>
     Task MarkPaidAsync(int id, DateTime paymentDate, CancellationToken cancellationToken = default);
+    Task DeleteAsync(int id, CancellationToken cancellationToken = default);
     /// <summary>
     /// Sum of revenue between startDate and endDate, used for totals over a period.
     /// </summary>

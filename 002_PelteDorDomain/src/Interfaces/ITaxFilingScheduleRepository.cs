@@ -28,5 +28,6 @@ namespace PelteDor.Domain.Interfaces
         /// Takes only the id, so callers need not load the schedule first.
         /// </summary>
         Task MarkCompletedAsync(int id, CancellationToken cancellationToken = default);
+        Task DeleteAsync(int id, CancellationToken cancellationToken = default);
     }
 }

@@ -19,6 +19,7 @@ namespace PelteDor.Domain.Interfaces
         /// </summary>
         Task<TaxProfile?> GetByClientIdAsync(int clientId, CancellationToken cancellationToken = default);
         Task UpdateAsync(TaxProfile profile, CancellationToken cancellationToken = default);
+        Task DeleteAsync(int id, CancellationToken cancellationToken = default);
         Task<IEnumerable<TaxProfile>> GetByRiskLevelAsync(string riskLevel, CancellationToken cancellationToken = default);
         /// <summary>
         /// Window is given as explicit start and end dates, unlike the schedule repository's day

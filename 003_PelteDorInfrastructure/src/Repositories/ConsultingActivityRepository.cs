@@ -76,4 +76,11 @@ public class ConsultingActivityRepository : BaseRepository, IConsultingActivityR
               WHERE id = @Id";
         await conn.ExecuteAsync(sql, activity);
     }
+
+    public async Task DeleteAsync(int id, CancellationToken cancellationToken = default)
+    {
+        using var conn = Conn();
+        var sql = "DELETE FROM consulting_activities WHERE id = @Id";
+        await conn.ExecuteAsync(sql, new { Id = id });
+    }
 }

@@ -97,4 +97,11 @@ public class ContractRepository : BaseRepository, IContractRepository
         const string sql = @"SELECT COALESCE(SUM(monthly_fee), 0) FROM contracts WHERE status = 'active' AND monthly_fee IS NOT NULL";
         return await conn.QueryFirstAsync<decimal>(sql);
     }
+
+    public async Task DeleteAsync(int id, CancellationToken cancellationToken = default)
+    {
+        using var conn = Conn();
+        const string sql = "DELETE FROM contracts WHERE id = @Id";
+        await conn.ExecuteAsync(sql, new { Id = id });
+    }
 }

@@ -33,6 +33,15 @@ public class RevenueTrackingRepository : BaseRepository, IRevenueTrackingReposit
         return await conn.QueryAsync<RevenueTracking>(sql);
     }
 
+    public async Task<RevenueTracking?> GetByIdAsync(int id, CancellationToken cancellationToken = default)
+    {
+        const string sql = @"SELECT id, client_id, invoice_number, invoice_date, service_type, amount, payment_status, payment_date, due_date, notes, created_at, updated_at
+              FROM revenue_tracking WHERE id = @Id";
+
+        using var conn = Conn();
+        return await conn.QueryFirstOrDefaultAsync<RevenueTracking>(sql, new { Id = id });
+    }
+
     public async Task<IEnumerable<RevenueTracking>> GetByClientIdAsync(int clientId, CancellationToken cancellationToken = default)
     {
         const string sql = @"SELECT id, client_id, invoice_number, invoice_date, service_type, amount, payment_status, payment_date, due_date, notes, created_at, updated_at
@@ -91,5 +100,13 @@ public class RevenueTrackingRepository : BaseRepository, IRevenueTrackingReposit
 
         using var conn = Conn();
         return await conn.QueryFirstAsync<decimal>(sql, new { StartDate = startDate, EndDate = endDate });
+    }
+
+    public async Task DeleteAsync(int id, CancellationToken cancellationToken = default)
+    {
+        const string sql = "DELETE FROM revenue_tracking WHERE id = @Id";
+
+        using var conn = Conn();
+        await conn.ExecuteAsync(sql, new { Id = id });
     }
 }

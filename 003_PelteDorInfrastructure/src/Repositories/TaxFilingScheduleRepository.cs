@@ -89,4 +89,12 @@ public class TaxFilingScheduleRepository : BaseRepository, ITaxFilingScheduleRep
         using var conn = Conn();
         await conn.ExecuteAsync(sql, new { Id = id });
     }
+
+    public async Task DeleteAsync(int id, CancellationToken cancellationToken = default)
+    {
+        const string sql = "DELETE FROM tax_filing_schedules WHERE id = @Id";
+
+        using var conn = Conn();
+        await conn.ExecuteAsync(sql, new { Id = id });
+    }
 }

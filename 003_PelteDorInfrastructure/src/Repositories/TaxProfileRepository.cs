@@ -103,4 +103,12 @@ public class TaxProfileRepository : BaseRepository, ITaxProfileRepository
         using var conn = Conn();
         return await conn.QueryAsync<TaxProfile>(sql, new { StartDate = startDate, EndDate = endDate });
     }
+
+    public async Task DeleteAsync(int id, CancellationToken cancellationToken = default)
+    {
+        const string sql = "DELETE FROM tax_profiles WHERE id = @Id";
+
+        using var conn = Conn();
+        await conn.ExecuteAsync(sql, new { Id = id });
+    }
 }

@@ -54,8 +54,8 @@ public class ContractController : ControllerBase
         try
         {
             var contracts = await _service.GetAllAsync();
-            // The bare collection is returned here, while the filtered lists below wrap results in
-            // an items object.
+            // The bare collection is returned here and for one client, while the other filtered lists
+            // below wrap results in an items object.
             return Ok(contracts);
         }
         catch (Exception ex)
@@ -96,7 +96,7 @@ public class ContractController : ControllerBase
         try
         {
             var contracts = await _service.GetByClientIdAsync(clientId);
-            return Ok(new { items = contracts });
+            return Ok(contracts);
         }
         catch (Exception ex)
         {
@@ -159,6 +159,16 @@ public class ContractController : ControllerBase
         {
             return StatusCode(500, new { error = "조회 실패", message = ex.Message });
         }
+    }
+
+    /// <summary>
+    /// 계약 삭제
+    /// </summary>
+    [HttpDelete("{id:int}")]
+    public async Task<IActionResult> Delete(int id)
+    {
+        await _service.DeleteAsync(id);
+        return NoContent();
     }
 
     // Request DTOs

@@ -65,7 +65,10 @@ public class RevenueTrackingController : ControllerBase
     {
         try
         {
-            return Ok(new { message = "조회됨" });
+            var revenue = await _revenueTrackingService.GetByIdAsync(id);
+            if (revenue == null)
+                return NotFound(new { error = "수익 정보를 찾을 수 없습니다." });
+            return Ok(revenue);
         }
         catch (Exception ex)
         {
@@ -82,7 +85,7 @@ public class RevenueTrackingController : ControllerBase
         try
         {
             var revenues = await _revenueTrackingService.GetByClientIdAsync(clientId);
-            return Ok(new { content = revenues });
+            return Ok(revenues);
         }
         catch (Exception ex)
         {
@@ -160,6 +163,16 @@ public class RevenueTrackingController : ControllerBase
         {
             return StatusCode(500, new { error = "수정 실패", detail = ex.Message });
         }
+    }
+
+    /// <summary>
+    /// 수익을 삭제합니다.
+    /// </summary>
+    [HttpDelete("{id:int}")]
+    public async Task<IActionResult> Delete(int id)
+    {
+        await _revenueTrackingService.DeleteAsync(id);
+        return NoContent();
     }
 
     // Request DTOs

@@ -74,7 +74,7 @@ public class TaxFilingScheduleController : ControllerBase
         try
         {
             IEnumerable<TaxFilingSchedule> schedules = await _service.GetByClientIdAsync(clientId);
-            return Ok(new { data = schedules });
+            return Ok(schedules);
         }
         catch (Exception ex)
         {
@@ -125,6 +125,14 @@ public class TaxFilingScheduleController : ControllerBase
         {
             return StatusCode(500, new { message = "수정 실패", error = ex.Message });
         }
+    }
+
+    // 신고 일정 삭제
+    [HttpDelete("{id:int}")]
+    public async Task<IActionResult> Delete(int id)
+    {
+        await _service.DeleteAsync(id);
+        return NoContent();
     }
 
     // 요청 모델

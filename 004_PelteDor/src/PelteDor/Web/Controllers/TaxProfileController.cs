@@ -127,6 +127,14 @@ public class TaxProfileController : ControllerBase
         }
     }
 
+    // 세무프로필 삭제
+    [HttpDelete("{id:int}")]
+    public async Task<IActionResult> Delete(int id)
+    {
+        await _taxProfileService.DeleteAsync(id);
+        return NoContent();
+    }
+
     // 요청 모델
     public record CreateTaxProfileRequest(
         int ClientId,

@@ -336,7 +336,7 @@ public class ConsultingActivities : ComponentBase
         fields.OpenComponent<MudDatePicker>(144);
         fields.AddComponentParameter(145, "Label", "활동일");
         fields.AddComponentParameter(146, "Variant", Variant.Outlined);
-        fields.AddComponentParameter(147, "FullWidth", "true");
+        fields.AddComponentParameter(147, "FullWidth", true);
         fields.AddComponentParameter(148, "Class", "mb-4");
         fields.AddComponentParameter(149, "Required", true);
         fields.AddComponentParameter(150, "Date", activityForm.ActivityDate);
@@ -357,7 +357,7 @@ public class ConsultingActivities : ComponentBase
         fields.OpenComponent<MudDatePicker>(163);
         fields.AddComponentParameter(164, "Label", "다음 팔로업일");
         fields.AddComponentParameter(165, "Variant", Variant.Outlined);
-        fields.AddComponentParameter(166, "FullWidth", "true");
+        fields.AddComponentParameter(166, "FullWidth", true);
         fields.AddComponentParameter(167, "Class", "mb-4");
         fields.AddComponentParameter(168, "Date", activityForm.NextFollowupDate);
         fields.AddComponentParameter(169, "DateChanged", EventCallback.Factory.Create<DateTime?>(this, (DateTime? value) => activityForm.NextFollowupDate = value));

@@ -276,7 +276,7 @@ public class RevenueTrackings : ComponentBase
         builder.OpenComponent<MudDatePicker>(17);
         builder.AddComponentParameter(18, "Label", "청구일");
         builder.AddComponentParameter(19, "Variant", Variant.Outlined);
-        builder.AddComponentParameter(20, "FullWidth", "true");
+        builder.AddComponentParameter(20, "FullWidth", true);
         builder.AddComponentParameter(21, "Class", "mb-4");
         builder.AddComponentParameter(22, "Required", true);
         builder.AddComponentParameter(23, "Date", revenueForm.InvoiceDate);
@@ -305,7 +305,7 @@ public class RevenueTrackings : ComponentBase
         builder.OpenComponent<MudDatePicker>(39);
         builder.AddComponentParameter(40, "Label", "납부예정일");
         builder.AddComponentParameter(41, "Variant", Variant.Outlined);
-        builder.AddComponentParameter(42, "FullWidth", "true");
+        builder.AddComponentParameter(42, "FullWidth", true);
         builder.AddComponentParameter(43, "Class", "mb-4");
         builder.AddComponentParameter(44, "Date", revenueForm.DueDate);
         builder.AddComponentParameter(45, "DateChanged", EventCallback.Factory.Create<DateTime?>(this, value => revenueForm.DueDate = value));

@@ -468,7 +468,7 @@ public class TaxProfiles : ComponentBase
                 await TaxProfileClient.UpdateAsync(
                     selectedProfile.Id,
                     businessType: profileForm.BusinessType,
-                    ceoName: null,
+                    accountingMethod: null,
                     nextFilingDueDate: profileForm.NextFilingDueDate,
                     taxRiskLevel: profileForm.TaxRiskLevel
                 );
@@ -494,7 +494,7 @@ public class TaxProfiles : ComponentBase
                     await TaxProfileClient.UpdateAsync(
                         newId,
                         businessType: profileForm.BusinessType,
-                        ceoName: null,
+                        accountingMethod: null,
                         nextFilingDueDate: profileForm.NextFilingDueDate,
                         taxRiskLevel: profileForm.TaxRiskLevel
                     );

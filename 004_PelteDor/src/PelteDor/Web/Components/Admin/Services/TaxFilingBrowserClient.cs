@@ -47,7 +47,7 @@ public class TaxFilingBrowserClient : ITaxFilingBrowserClient
         try
         {
             EnsureAuthHeader();
-            // The server wraps the list in a "data" envelope, so the body is read into
+            // The server wraps the list in a "content" envelope, so the body is read into
             // TaxFilingListResponse rather than straight into a list.
             var response = await _http.GetFromJsonAsync<TaxFilingListResponse>(
                 $"taxfiling/upcoming?daysAhead={daysAhead}", ct);
@@ -171,6 +171,7 @@ public class TaxFilingBrowserClient : ITaxFilingBrowserClient
     /// </summary>
     private class TaxFilingListResponse
     {
+        [System.Text.Json.Serialization.JsonPropertyName("content")]
         public List<TaxFiling> Data { get; set; } = new();
     }
 }

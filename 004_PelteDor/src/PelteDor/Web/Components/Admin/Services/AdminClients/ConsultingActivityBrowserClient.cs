@@ -12,7 +12,7 @@ public class ConsultingActivityBrowserClient : IConsultingActivityBrowserClient
     private readonly HttpClient _httpClient;
     private readonly ITokenStore _tokenStore;
     private readonly ILogger<ConsultingActivityBrowserClient> _logger;
-    private const string BaseUrl = "/api/consultingactivity";
+    private const string BaseUrl = "consultingactivity";
 
     public ConsultingActivityBrowserClient(
         HttpClient httpClient,
@@ -76,12 +76,12 @@ public class ConsultingActivityBrowserClient : IConsultingActivityBrowserClient
         try
         {
             EnsureAuthHeader();
-            // This endpoint wraps its list in a "data" field, so it is read as a raw JsonElement
+            // This endpoint wraps its list in an "items" field, so it is read as a raw JsonElement
             // and unwrapped by hand.
-            var response = await _httpClient.GetFromJsonAsync<System.Text.Json.JsonElement>("/api/consultingactivity/pending-followups", ct);
-            if (response.TryGetProperty("data", out var dataElement))
+            var response = await _httpClient.GetFromJsonAsync<System.Text.Json.JsonElement>("consultingactivity/pending-followups", ct);
+            if (response.TryGetProperty("items", out var dataElement))
             {
-                // Case-insensitive matching binds camelCase fields to the entity; a missing "data"
+                // Case-insensitive matching binds camelCase fields to the entity; a missing "items"
                 // field yields an empty list.
                 return System.Text.Json.JsonSerializer.Deserialize<List<ConsultingActivity>>(dataElement.GetRawText(),
                     new System.Text.Json.JsonSerializerOptions { PropertyNameCaseInsensitive = true }) ?? new List<ConsultingActivity>();

@@ -14,7 +14,7 @@ public class ContractBrowserClient : IContractBrowserClient
     private readonly HttpClient _httpClient;
     private readonly ITokenStore _tokenStore;
     private readonly ILogger<ContractBrowserClient> _logger;
-    private const string BaseUrl = "/api/contract";
+    private const string BaseUrl = "contract";
 
     public ContractBrowserClient(HttpClient httpClient, ITokenStore tokenStore, ILogger<ContractBrowserClient> logger)
     {
@@ -94,15 +94,13 @@ public class ContractBrowserClient : IContractBrowserClient
         try
         {
             EnsureAuthHeader();
-            // Active contracts arrive wrapped in an object; only its "data" property is read, and
+            // Active contracts arrive wrapped in an object; only its "items" property is read, and
             // a body without it yields an empty list rather than an error.
-            var response = await _httpClient.GetFromJsonAsync<JsonElement>($"/api/contract/active", ct);
-            if (response.TryGetProperty("data", out var data))
+            var response = await _httpClient.GetFromJsonAsync<JsonElement>($"contract/active", ct);
+            if (response.TryGetProperty("items", out var data))
             {
-                // The inner array is re-serialized to text and deserialized with default
-                // JsonSerializer options, so property names must match the entity's casing
-                // exactly, unlike the web defaults used by GetFromJsonAsync.
-                return JsonSerializer.Deserialize<List<PelteDor.Domain.Entities.Contract>>(data.GetRawText()) ?? new();
+                // The inner array is deserialized with the web defaults, as GetFromJsonAsync does.
+                return JsonSerializer.Deserialize<List<PelteDor.Domain.Entities.Contract>>(data.GetRawText(), JsonSerializerOptions.Web) ?? new();
             }
             return new();
         }
@@ -121,9 +119,9 @@ public class ContractBrowserClient : IContractBrowserClient
             // daysAhead goes into the query string unchecked; zero or negative values are passed
             // through to the server as given.
             var response = await _httpClient.GetFromJsonAsync<JsonElement>($"{BaseUrl}/expiring?daysAhead={daysAhead}", ct);
-            if (response.TryGetProperty("data", out var data))
+            if (response.TryGetProperty("items", out var data))
             {
-                return JsonSerializer.Deserialize<List<PelteDor.Domain.Entities.Contract>>(data.GetRawText()) ?? new();
+                return JsonSerializer.Deserialize<List<PelteDor.Domain.Entities.Contract>>(data.GetRawText(), JsonSerializerOptions.Web) ?? new();
             }
             return new();
         }
@@ -139,10 +137,10 @@ public class ContractBrowserClient : IContractBrowserClient
         try
         {
             EnsureAuthHeader();
-            // The revenue figure is read from the "mrr" property; a missing property returns 0,
-            // which callers cannot tell apart from a failed call or a true zero.
-            var response = await _httpClient.GetFromJsonAsync<JsonElement>($"/api/contract/mrr", ct);
-            if (response.TryGetProperty("mrr", out var mrr))
+            // The revenue figure is read from the "monthlyRecurringRevenue" property; a missing
+            // property returns 0, which callers cannot tell apart from a failed call or a true zero.
+            var response = await _httpClient.GetFromJsonAsync<JsonElement>($"contract/mrr", ct);
+            if (response.TryGetProperty("monthlyRecurringRevenue", out var mrr))
             {
                 // Deserializing the raw text rather than calling GetDecimal keeps the same path as
                 // the list endpoints; a null or non-numeric value throws and is caught below,
@@ -206,7 +204,7 @@ public class ContractBrowserClient : IContractBrowserClient
 
 /// <summary>
 /// Browser client for invoice and payment records under /api/revenuetracking. Wrapped endpoints
-/// return their list in "data" and totals in "total"; every failure is logged and turned into an
+/// return their list in "content" and totals in "total"; every failure is logged and turned into an
 /// empty list, 0, or nothing.
 /// </summary>
 public class RevenueTrackingBrowserClient : IRevenueTrackingBrowserClient
@@ -214,7 +212,7 @@ public class RevenueTrackingBrowserClient : IRevenueTrackingBrowserClient
     private readonly HttpClient _httpClient;
     private readonly ITokenStore _tokenStore;
     private readonly ILogger<RevenueTrackingBrowserClient> _logger;
-    private const string BaseUrl = "/api/revenuetracking";
+    private const string BaseUrl = "revenuetracking";
 
     public RevenueTrackingBrowserClient(HttpClient httpClient, ITokenStore tokenStore, ILogger<RevenueTrackingBrowserClient> logger)
     {
@@ -271,9 +269,9 @@ public class RevenueTrackingBrowserClient : IRevenueTrackingBrowserClient
         {
             EnsureAuthHeader();
             var response = await _httpClient.GetFromJsonAsync<JsonElement>($"{BaseUrl}/pending", ct);
-            if (response.TryGetProperty("data", out var data))
+            if (response.TryGetProperty("content", out var data))
             {
-                return JsonSerializer.Deserialize<List<PelteDor.Domain.Entities.RevenueTracking>>(data.GetRawText()) ?? new();
+                return JsonSerializer.Deserialize<List<PelteDor.Domain.Entities.RevenueTracking>>(data.GetRawText(), JsonSerializerOptions.Web) ?? new();
             }
             return new();
         }
@@ -292,9 +290,9 @@ public class RevenueTrackingBrowserClient : IRevenueTrackingBrowserClient
             // Month and year are sent as given; no range check is made here, so a month of 13
             // reaches the server unchanged.
             var response = await _httpClient.GetFromJsonAsync<JsonElement>($"{BaseUrl}/monthly?year={year}&month={month}", ct);
-            if (response.TryGetProperty("data", out var data))
+            if (response.TryGetProperty("content", out var data))
             {
-                return JsonSerializer.Deserialize<List<PelteDor.Domain.Entities.RevenueTracking>>(data.GetRawText()) ?? new();
+                return JsonSerializer.Deserialize<List<PelteDor.Domain.Entities.RevenueTracking>>(data.GetRawText(), JsonSerializerOptions.Web) ?? new();
             }
             return new();
         }
@@ -397,7 +395,7 @@ public class TaxFilingScheduleBrowserClient : ITaxFilingScheduleBrowserClient
     private readonly HttpClient _httpClient;
     private readonly ITokenStore _tokenStore;
     private readonly ILogger<TaxFilingScheduleBrowserClient> _logger;
-    private const string BaseUrl = "/api/taxfilingschedule";
+    private const string BaseUrl = "taxfilingschedule";
 
     public TaxFilingScheduleBrowserClient(HttpClient httpClient, ITokenStore tokenStore, ILogger<TaxFilingScheduleBrowserClient> logger)
     {
@@ -473,9 +471,7 @@ public class TaxFilingScheduleBrowserClient : ITaxFilingScheduleBrowserClient
             var response = await _httpClient.GetFromJsonAsync<JsonElement>($"{BaseUrl}/upcoming?daysAhead={daysAhead}", ct);
             if (response.TryGetProperty("data", out var data))
             {
-                // Uses default JsonSerializer options, so property name casing must match the
-                // entity exactly.
-                return JsonSerializer.Deserialize<List<PelteDor.Domain.Entities.TaxFilingSchedule>>(data.GetRawText()) ?? new();
+                return JsonSerializer.Deserialize<List<PelteDor.Domain.Entities.TaxFilingSchedule>>(data.GetRawText(), JsonSerializerOptions.Web) ?? new();
             }
             return new();
         }

@@ -14,7 +14,7 @@ public class TaxProfileBrowserClient : ITaxProfileBrowserClient
     private readonly HttpClient _httpClient;
     private readonly ITokenStore _tokenStore;
     private readonly ILogger<TaxProfileBrowserClient> _logger;
-    private const string BaseUrl = "/api/taxprofile";
+    private const string BaseUrl = "taxprofile";
 
     public TaxProfileBrowserClient(HttpClient httpClient, ITokenStore tokenStore, ILogger<TaxProfileBrowserClient> logger)
     {
@@ -71,12 +71,12 @@ public class TaxProfileBrowserClient : ITaxProfileBrowserClient
         }
     }
 
-    public async Task UpdateAsync(int id, string? businessType = null, string? ceoName = null, DateTime? nextFilingDueDate = null, string taxRiskLevel = "normal", CancellationToken ct = default)
+    public async Task UpdateAsync(int id, string? businessType = null, string? accountingMethod = null, DateTime? nextFilingDueDate = null, string taxRiskLevel = "normal", CancellationToken ct = default)
     {
         try
         {
             EnsureAuthHeader();
-            var data = new { businessType, ceoName, nextFilingDueDate, taxRiskLevel };
+            var data = new { businessType, accountingMethod, nextFilingDueDate, taxRiskLevel };
             var response = await _httpClient.PutAsJsonAsync($"{BaseUrl}/{id}", data, ct);
             response.EnsureSuccessStatusCode();
         }
