@@ -153,8 +153,7 @@ public class SeasonSimulator : ComponentBase
 
             builder.OpenElement(8, "div");
             builder.AddAttribute(9, "style", HeroBoxStyle);
-            // This uses the same 0 to 7 window as the badge substitution in ComputeSeason. Keep
-            // the two bounds in step, or the banner and the badge will disagree.
+            // The banner shows only in the last week, 0 to 7 days before the deadline.
             if (season.DaysUntilDeadline <= 7 && season.DaysUntilDeadline >= 0)
             {
                 builder.OpenElement(10, "div");
@@ -370,15 +369,12 @@ public class SeasonSimulator : ComponentBase
             ? new DateTime(date.Year + 1, season.EndMonth, season.EndDay)
             : new DateTime(date.Year, season.EndMonth, season.EndDay);
 
-        // Both sides use .Date, so a time of day cannot shift the count. On the end day itself
-        // this gives 0, shown as D-0.
-        var daysTotal = (endDate.Date - date.Date).Days;
+        // Counted to the deadline moved to its effective business date, as the home page
+        // (SeasonalMarketingService) counts; on the end day itself this gives 0, shown as D-0.
+        var daysTotal = BusinessDayCalculator.GetBusinessDayDiff(DateOnly.FromDateTime(endDate), DateOnly.FromDateTime(date));
         var daysLeft = daysTotal;
-        // The "{n}" placeholder is filled in only within the last seven days, 0 through 7. Outside
-        // that window the badge text is passed on with the placeholder still in it.
-        var badgeText = daysLeft <= 7 && daysLeft >= 0
-            ? season.UrgencyBadge.Replace("{n}", daysLeft.ToString())
-            : season.UrgencyBadge;
+        // The "{n}" placeholder is always filled in, as on the home page.
+        var badgeText = season.UrgencyBadge.Replace("{n}", daysLeft.ToString());
 
         activeSeason = new CurrentSeasonDto
         {
