@@ -1,8 +1,12 @@
 using System.Net;
 using System.Net.Http.Json;
+using Bunit;
 using Microsoft.Extensions.Logging.Abstractions;
+using MudBlazor.Services;
 using PelteDor.Application.DTOs;
+using PelteDor.Application.Seasonal;
 using PelteDor.Domain.Entities;
+using PelteDor.Web.Components.Admin.Pages;
 using PelteDor.Web.Components.Admin.Services;
 using PelteDor.Web.Components.Admin.Services.AdminClients;
 
@@ -150,5 +154,22 @@ public class TaxAndRevenueScreensTests : IClassFixture<WebFixture>
         Assert.Equal(paidId, Assert.Single(await revenue.GetByClientIdAsync(clientId)).Id);
         Assert.Equal(HttpStatusCode.NotFound, (await api.GetAsync($"revenuetracking/{openId}")).StatusCode);
         Assert.Equal(0, await revenue.CreateAsync(clientId, "INV-003", today, 0m));
+    }
+
+    [Fact]
+    public async Task SeasonSimulator_ShowsTheHomePageBadgeForAPickedSeason()
+    {
+        await using var ctx = new BunitContext();
+        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
+        ctx.Services.AddMudServices();
+        var page = ctx.Render<SeasonSimulator>();
+
+        page.FindAll("button").First(b => b.TextContent.Contains("1/1 — ")).Click();
+
+        // On 1 January the count runs to 25 January moved to a business day, as on the home page.
+        var year = DateTime.Today.Year;
+        var days = BusinessDayCalculator.GetBusinessDayDiff(new DateOnly(year, 1, 25), new DateOnly(year, 1, 1));
+        Assert.Contains($"부가세 신고 마감 D-{days}", page.Markup);
+        Assert.DoesNotContain("{n}", page.Markup);
     }
 }
