@@ -40,13 +40,13 @@ public class TaxAndRevenueScreensTests : IClassFixture<WebFixture>
         var clientId = await NewClientAsync("신고고객");
 
         var created = await filings.CreateAsync(new TaxFiling { ClientId = clientId, FilingType = "부가가치세", DueDate = DateTime.Today.AddDays(10) });
-        var pending = await filings.GetUpcomingAsync(365);
+        var pending = await filings.GetAllAsync();
         created!.Status = "filed";
         await filings.UpdateAsync(created.Id, created);
-        var afterFiled = await filings.GetByClientIdAsync(clientId);
+        var afterFiled = (await filings.GetAllAsync()).Where(f => f.ClientId == clientId);
         var deleted = await filings.DeleteAsync(created.Id);
 
-        Assert.Contains(pending, f => f.Id == created.Id && f.ClientName == "신고고객");
+        Assert.Contains(pending, f => f.Id == created.Id && f.ClientName == "신고고객" && f.Status == "pending");
         Assert.Equal("filed", Assert.Single(afterFiled).Status);
         Assert.True(deleted);
         Assert.Empty(await filings.GetByClientIdAsync(clientId));

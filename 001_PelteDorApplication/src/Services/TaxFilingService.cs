@@ -17,6 +17,9 @@ public class TaxFilingService
         return await _repository.GetByClientIdAsync(clientId, ct);
     }
 
+    public async Task<IEnumerable<TaxFiling>> GetAllAsync(CancellationToken ct = default)
+        => await _repository.GetAllAsync(ct);
+
     public async Task<IEnumerable<TaxFiling>> GetUpcomingAsync(int daysAhead = 30, CancellationToken ct = default)
     {
         return await _repository.GetUpcomingAsync(daysAhead, ct);

@@ -8,6 +8,7 @@ namespace PelteDor.Domain.Interfaces;
 public interface ITaxFilingRepository
 {
     Task<IEnumerable<TaxFiling>> GetByClientIdAsync(int clientId, CancellationToken ct = default);
+    Task<IEnumerable<TaxFiling>> GetAllAsync(CancellationToken ct = default);
     /// <summary>
     /// Filings due within the next daysAhead days; unlike the contract query, there is no default.
     /// </summary>

@@ -29,6 +29,17 @@ public class TaxFilingRepository : BaseRepository, ITaxFilingRepository
         return await conn.QueryAsync<TaxFiling>(sql, new { ClientId = clientId });
     }
 
+    public async Task<IEnumerable<TaxFiling>> GetAllAsync(CancellationToken ct = default)
+    {
+        const string sql = $@"SELECT {SelectColumns}
+               FROM tax_filings tf
+               JOIN clients c ON c.id = tf.client_id
+               ORDER BY tf.due_date ASC";
+
+        using var conn = Conn();
+        return await conn.QueryAsync<TaxFiling>(sql);
+    }
+
     public async Task<IEnumerable<TaxFiling>> GetUpcomingAsync(int daysAhead, CancellationToken ct = default)
     {
         const string sql = $@"SELECT {SelectColumns}

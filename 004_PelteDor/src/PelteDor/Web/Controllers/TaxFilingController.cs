@@ -20,6 +20,13 @@ public class TaxFilingController : ControllerBase
     }
 
     /// <summary>
+    /// 전체 신고 일정 조회 (상태 무관)
+    /// </summary>
+    [HttpGet]
+    public async Task<IActionResult> GetAll()
+        => Ok(new { content = await _taxFilingService.GetAllAsync() });
+
+    /// <summary>
     /// 다가오는 신고 일정 조회
     /// </summary>
     [HttpGet("upcoming")]

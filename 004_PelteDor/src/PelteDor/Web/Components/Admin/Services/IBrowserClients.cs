@@ -47,6 +47,7 @@ public interface IClientBrowserClient
 
 public interface ITaxFilingBrowserClient
 {
+    Task<IEnumerable<TaxFiling>> GetAllAsync(CancellationToken ct = default);
     Task<IEnumerable<TaxFiling>> GetUpcomingAsync(int daysAhead = 30, CancellationToken ct = default);
     Task<IEnumerable<TaxFiling>> GetByClientIdAsync(int clientId, CancellationToken ct = default);
     Task<TaxFiling?> GetByIdAsync(int id, CancellationToken ct = default);

@@ -42,6 +42,16 @@ public class TaxFilingBrowserClient : ITaxFilingBrowserClient
     /// Only HttpRequestException is logged and rethrown; a missing or null body yields an empty
     /// list rather than an error.
     /// </summary>
+    /// <summary>
+    /// Every filing whatever its status, in the same envelope as the upcoming list.
+    /// </summary>
+    public async Task<IEnumerable<TaxFiling>> GetAllAsync(CancellationToken ct = default)
+    {
+        EnsureAuthHeader();
+        var response = await _http.GetFromJsonAsync<TaxFilingListResponse>("taxfiling", ct);
+        return response?.Data ?? new List<TaxFiling>();
+    }
+
     public async Task<IEnumerable<TaxFiling>> GetUpcomingAsync(int daysAhead = 30, CancellationToken ct = default)
     {
         try

@@ -39,9 +39,8 @@ public partial class TaxFilingList : ComponentBase
     {
         try
         {
-            // Asks for filings due within the next 365 days; filings due later never reach any
-            // tab.
-            var allFilings = (await FilingClient.GetUpcomingAsync(365)).ToList();
+            // The upcoming list holds only pending filings, so the tabs read every filing.
+            var allFilings = (await FilingClient.GetAllAsync()).ToList();
             // Status matching is exact and case-sensitive, so a filing whose status is anything
             // other than "pending", "filed" or "overdue" appears in no tab.
             pending = allFilings.Where(x => x.Status == "pending").ToList();
