@@ -74,4 +74,6 @@ public class ConsultingActivityService
         activity.UpdatedAt = DateTime.UtcNow;
         await _repository.UpdateAsync(activity, ct);
     }
+
+    public Task DeleteAsync(int id, CancellationToken ct = default) => _repository.DeleteAsync(id, ct);
 }

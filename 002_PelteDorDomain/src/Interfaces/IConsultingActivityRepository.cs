@@ -20,4 +20,5 @@ public interface IConsultingActivityRepository
     /// </summary>
     Task<IEnumerable<ConsultingActivity>> GetByConsultantAsync(int consultantId, DateTime fromDate, CancellationToken cancellationToken = default);
     Task UpdateAsync(ConsultingActivity activity, CancellationToken cancellationToken = default);
+    Task DeleteAsync(int id, CancellationToken cancellationToken = default);
 }

@@ -76,4 +76,10 @@ public class ConsultingActivityRepository : BaseRepository, IConsultingActivityR
               WHERE id = @Id";
         await conn.ExecuteAsync(sql, activity);
     }
+
+    public async Task DeleteAsync(int id, CancellationToken cancellationToken = default)
+    {
+        using var conn = Conn();
+        await conn.ExecuteAsync("DELETE FROM consulting_activities WHERE id = @Id", new { Id = id });
+    }
 }

@@ -93,9 +93,7 @@ public class ConsultingActivityController : ControllerBase
         try
         {
             var activities = await _service.GetByClientIdAsync(clientId);
-            // The list is wrapped in an items object, so this shape differs from GetAll, which
-            // returns the bare collection.
-            return Ok(new { items = activities });
+            return Ok(activities);
         }
         catch (Exception ex)
         {
@@ -165,6 +163,16 @@ public class ConsultingActivityController : ControllerBase
             // 400.
             return StatusCode(500, new { error = "수정 실패", message = ex.Message });
         }
+    }
+
+    /// <summary>
+    /// 상담 활동 삭제
+    /// </summary>
+    [HttpDelete("{id:int}")]
+    public async Task<IActionResult> Delete(int id)
+    {
+        await _service.DeleteAsync(id);
+        return NoContent();
     }
 
     // Request DTOs

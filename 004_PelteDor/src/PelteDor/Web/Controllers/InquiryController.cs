@@ -158,6 +158,14 @@ public class InquiryController : ControllerBase
             return BadRequest(new ProblemDetails { Title = ex.Message, Status = 400 });
         }
     }
+
+    [HttpDelete("{id}")]
+    [Authorize]
+    public async Task<IActionResult> Delete(int id)
+    {
+        await _inquiryService.DeleteAsync(id);
+        return NoContent();
+    }
 }
 
 public class UpdateAdminMemoRequest

@@ -24,9 +24,8 @@ builder.Services.AddScoped<AuthenticationStateProvider>(sp => sp.GetRequiredServ
 
 builder.Services.AddScoped<TokenRefreshHandler>();
 builder.Services.AddHttpClient<IApiClient, ApiClient>();
-// The clients call both "client?page=1" and "/api/contract"; with the API folder as base address
-// the first resolves to /peltedor/api/client, and the second reaches /api/contract, which the
-// server also answers because it strips the /peltedor base only when present.
+// The clients call paths relative to the API folder: "client?page=1" resolves to
+// /peltedor/api/client.
 var apiBaseAddress = new Uri(new Uri(builder.HostEnvironment.BaseAddress), "api/");
 void AddApiClient<TClient, TImplementation>()
     where TClient : class

@@ -66,7 +66,8 @@ public class InquiryBrowserClient : IInquiryBrowserClient
     }
 
     /// <summary>
-    /// Returns the server's confirmation message, or null when the submission is refused.
+    /// Returns the server's confirmation message; a refused form throws the service's ValidationException,
+    /// other refusals give null.
     /// </summary>
     public async Task<string?> CreateAsync(SubmitInquiryDto dto, CancellationToken ct = default)
     {
@@ -74,6 +75,9 @@ public class InquiryBrowserClient : IInquiryBrowserClient
         {
             EnsureAuthHeader();
             var response = await _http.PostAsJsonAsync("inquiry", dto, ct);
+            // A refused form carries the service's validation message as the problem title.
+            if (response.StatusCode == System.Net.HttpStatusCode.BadRequest)
+                throw new PelteDor.Application.Services.ValidationException((await response.Content.ReadFromJsonAsync<JsonElement>(ct)).GetProperty("title").GetString() ?? "");
             if (!response.IsSuccessStatusCode) return null;
             var result = await response.Content.ReadFromJsonAsync<JsonElement>(ct);
             return result.TryGetProperty("message", out var message) ? message.GetString() ?? "" : "";

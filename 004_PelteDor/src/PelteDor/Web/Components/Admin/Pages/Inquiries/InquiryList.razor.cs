@@ -41,6 +41,12 @@ public class InquiryList : ComponentBase
     [Inject]
     private IInquiryBrowserClient InquiryClient { get; set; } = default!;
 
+    /// <summary>
+    /// The tab to open first, as the dashboard's "?status=new" link asks.
+    /// </summary>
+    [SupplyParameterFromQuery(Name = "status")]
+    public string? Status { get; set; }
+
     private bool isLoading = true;
     private IReadOnlyList<Inquiry> allInquiries = [];
 
@@ -74,6 +80,7 @@ public class InquiryList : ComponentBase
             panel.AddComponentParameter(19, "Rounded", true);
             panel.AddComponentParameter(20, "Elevation", 0);
             panel.AddComponentParameter(21, "Class", "admin-tabs");
+            panel.AddComponentParameter(29, "ActivePanelIndex", Math.Max(0, Array.FindIndex(StatusTabs, t => t.Status == Status)));
             panel.AddAttribute(22, "ChildContent", (RenderFragment)(tabs =>
             {
                 // Every tab gets the same full list, and each InquiryTable gets its tab's status

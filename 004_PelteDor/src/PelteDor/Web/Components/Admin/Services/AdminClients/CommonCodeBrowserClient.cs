@@ -12,7 +12,7 @@ public class CommonCodeBrowserClient : ICommonCodeBrowserClient
     private readonly HttpClient _httpClient;
     private readonly ITokenStore _tokenStore;
     private readonly ILogger<CommonCodeBrowserClient> _logger;
-    private const string BaseUrl = "/api/commoncode";
+    private const string BaseUrl = "commoncode";
 
     public CommonCodeBrowserClient(
         HttpClient httpClient,

@@ -12,7 +12,7 @@ public class ConsultingActivityBrowserClient : IConsultingActivityBrowserClient
     private readonly HttpClient _httpClient;
     private readonly ITokenStore _tokenStore;
     private readonly ILogger<ConsultingActivityBrowserClient> _logger;
-    private const string BaseUrl = "/api/consultingactivity";
+    private const string BaseUrl = "consultingactivity";
 
     public ConsultingActivityBrowserClient(
         HttpClient httpClient,
@@ -78,7 +78,7 @@ public class ConsultingActivityBrowserClient : IConsultingActivityBrowserClient
             EnsureAuthHeader();
             // This endpoint wraps its list in a "data" field, so it is read as a raw JsonElement
             // and unwrapped by hand.
-            var response = await _httpClient.GetFromJsonAsync<System.Text.Json.JsonElement>("/api/consultingactivity/pending-followups", ct);
+            var response = await _httpClient.GetFromJsonAsync<System.Text.Json.JsonElement>("consultingactivity/pending-followups", ct);
             if (response.TryGetProperty("data", out var dataElement))
             {
                 // Case-insensitive matching binds camelCase fields to the entity; a missing "data"

@@ -14,7 +14,7 @@ public class ContractBrowserClient : IContractBrowserClient
     private readonly HttpClient _httpClient;
     private readonly ITokenStore _tokenStore;
     private readonly ILogger<ContractBrowserClient> _logger;
-    private const string BaseUrl = "/api/contract";
+    private const string BaseUrl = "contract";
 
     public ContractBrowserClient(HttpClient httpClient, ITokenStore tokenStore, ILogger<ContractBrowserClient> logger)
     {
@@ -96,7 +96,7 @@ public class ContractBrowserClient : IContractBrowserClient
             EnsureAuthHeader();
             // Active contracts arrive wrapped in an object; only its "data" property is read, and
             // a body without it yields an empty list rather than an error.
-            var response = await _httpClient.GetFromJsonAsync<JsonElement>($"/api/contract/active", ct);
+            var response = await _httpClient.GetFromJsonAsync<JsonElement>($"contract/active", ct);
             if (response.TryGetProperty("data", out var data))
             {
                 // The inner array is re-serialized to text and deserialized with default
@@ -141,7 +141,7 @@ public class ContractBrowserClient : IContractBrowserClient
             EnsureAuthHeader();
             // The revenue figure is read from the "mrr" property; a missing property returns 0,
             // which callers cannot tell apart from a failed call or a true zero.
-            var response = await _httpClient.GetFromJsonAsync<JsonElement>($"/api/contract/mrr", ct);
+            var response = await _httpClient.GetFromJsonAsync<JsonElement>($"contract/mrr", ct);
             if (response.TryGetProperty("mrr", out var mrr))
             {
                 // Deserializing the raw text rather than calling GetDecimal keeps the same path as
@@ -214,7 +214,7 @@ public class RevenueTrackingBrowserClient : IRevenueTrackingBrowserClient
     private readonly HttpClient _httpClient;
     private readonly ITokenStore _tokenStore;
     private readonly ILogger<RevenueTrackingBrowserClient> _logger;
-    private const string BaseUrl = "/api/revenuetracking";
+    private const string BaseUrl = "revenuetracking";
 
     public RevenueTrackingBrowserClient(HttpClient httpClient, ITokenStore tokenStore, ILogger<RevenueTrackingBrowserClient> logger)
     {
@@ -397,7 +397,7 @@ public class TaxFilingScheduleBrowserClient : ITaxFilingScheduleBrowserClient
     private readonly HttpClient _httpClient;
     private readonly ITokenStore _tokenStore;
     private readonly ILogger<TaxFilingScheduleBrowserClient> _logger;
-    private const string BaseUrl = "/api/taxfilingschedule";
+    private const string BaseUrl = "taxfilingschedule";
 
     public TaxFilingScheduleBrowserClient(HttpClient httpClient, ITokenStore tokenStore, ILogger<TaxFilingScheduleBrowserClient> logger)
     {

@@ -14,7 +14,7 @@ public class TaxProfileBrowserClient : ITaxProfileBrowserClient
     private readonly HttpClient _httpClient;
     private readonly ITokenStore _tokenStore;
     private readonly ILogger<TaxProfileBrowserClient> _logger;
-    private const string BaseUrl = "/api/taxprofile";
+    private const string BaseUrl = "taxprofile";
 
     public TaxProfileBrowserClient(HttpClient httpClient, ITokenStore tokenStore, ILogger<TaxProfileBrowserClient> logger)
     {
