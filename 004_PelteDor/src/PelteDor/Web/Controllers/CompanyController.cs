@@ -70,7 +70,7 @@ public class CompanyController : ControllerBase
             var (items, total) = await _companyService.GetPagedAsync(page, pageSize);
             // The response echoes the requested page and pageSize beside the items and the total
             // count.
-            return Ok(new { items, total, page, pageSize });
+            return Ok(new { data = items, total, page, pageSize });
         }
         catch (Exception ex)
         {

@@ -20,10 +20,12 @@ public class ApiClient : IApiClient
     private readonly NavigationManager _navigationManager;
     private string? _authToken;
 
-    public ApiClient(HttpClient httpClient, NavigationManager navigationManager)
+    public ApiClient(HttpClient httpClient, NavigationManager navigationManager, ITokenStore tokenStore)
     {
         _httpClient = httpClient;
         _navigationManager = navigationManager;
+        // The signed-in operator's token, as the browser clients send it.
+        _ = SetAuthToken(tokenStore.AccessToken);
     }
 
     /// <summary>
@@ -56,6 +58,9 @@ public class ApiClient : IApiClient
             if (!response.IsSuccessStatusCode) return default;
 
             var json = await response.Content.ReadAsStringAsync();
+            // Read as object or dynamic, JSON objects come back as dictionaries of plain values.
+            if (typeof(T) == typeof(object))
+                return (T?)ToPlain(JsonSerializer.Deserialize<JsonElement>(json));
             return JsonSerializer.Deserialize<T>(json, new JsonSerializerOptions
             {
                 PropertyNameCaseInsensitive = true
@@ -66,6 +71,16 @@ public class ApiClient : IApiClient
             return default;
         }
     }
+
+    private static object? ToPlain(JsonElement e) => e.ValueKind switch
+    {
+        JsonValueKind.Object => e.EnumerateObject().ToDictionary(p => p.Name, p => ToPlain(p.Value)!),
+        JsonValueKind.Array => e.EnumerateArray().Select(ToPlain).ToList(),
+        JsonValueKind.String => e.GetString(),
+        JsonValueKind.Number => e.TryGetInt32(out var i) ? i : e.GetDecimal(),
+        JsonValueKind.True or JsonValueKind.False => e.GetBoolean(),
+        _ => null
+    };
 
     public async Task<T?> PostAsync<T>(string endpoint, object data)
     {

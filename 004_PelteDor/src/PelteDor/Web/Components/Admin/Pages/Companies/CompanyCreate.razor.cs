@@ -23,7 +23,7 @@ public partial class CompanyCreate : ComponentBase
     {
         try
         {
-            await ApiClient.PostAsync<object>("company", new
+            var created = await ApiClient.PostAsync<object>("company", new
             {
                 companyCode = model.CompanyCode,
                 companyName = model.CompanyName,
@@ -32,6 +32,8 @@ public partial class CompanyCreate : ComponentBase
                 email = model.Email,
                 memo = model.Memo
             });
+            // ApiClient gives null for a refused or failed request.
+            if (created == null) throw new InvalidOperationException("서버가 등록을 거부했습니다.");
 
             Snackbar.Add("고객사가 등록되었습니다.", MudBlazor.Severity.Success);
             // Navigate only after the POST returns; an exception skips both the success notice and
