@@ -332,6 +332,14 @@ builder.Services.AddHttpClient<PelteDor.Web.Components.Admin.Services.IAnnouncem
 {
     client.BaseAddress = new Uri(apiBaseUrl);
 }).AddHttpMessageHandler<PelteDor.Web.Components.Admin.Services.TokenRefreshHandler>();
+builder.Services.AddHttpClient<PelteDor.Web.Components.Admin.Services.IBlogBrowserClient, PelteDor.Web.Components.Admin.Services.BlogBrowserClient>(client =>
+{
+    client.BaseAddress = new Uri(apiBaseUrl);
+}).AddHttpMessageHandler<PelteDor.Web.Components.Admin.Services.TokenRefreshHandler>();
+builder.Services.AddHttpClient<PelteDor.Web.Components.Admin.Services.ICategoryBrowserClient, PelteDor.Web.Components.Admin.Services.CategoryBrowserClient>(client =>
+{
+    client.BaseAddress = new Uri(apiBaseUrl);
+}).AddHttpMessageHandler<PelteDor.Web.Components.Admin.Services.TokenRefreshHandler>();
 
 builder.Services.AddHttpClient<ITaxProfileBrowserClient, TaxProfileBrowserClient>(client =>
 {

@@ -68,7 +68,7 @@ public class BlogBrowserClient : IBlogBrowserClient
     public async Task<BlogPostResponseDto?> GetByIdAsync(int id, CancellationToken ct = default)
     {
         EnsureAuthHeader();
-        var post = await _http.GetFromJsonAsync<BlogPostResponseDto>($"blog/{id}", ct);
+        var post = await _http.GetFromJsonAsync<BlogPostResponseDto>($"blog/admin/{id}", ct);
         
         return post;
     }
@@ -126,10 +126,12 @@ public class BlogBrowserClient : IBlogBrowserClient
     }
 
     /// <summary>
-    /// Mirrors the paged envelope from the API: one page of Data and the overall Total.
+    /// Mirrors the paged envelope from the API: one page of Data (sent as "items") and the overall
+    /// Total.
     /// </summary>
     private sealed class PagedResponse
     {
+        [System.Text.Json.Serialization.JsonPropertyName("items")]
         public List<BlogPostResponseDto> Data { get; set; } = new();
         public int Total { get; set; }
     }
