@@ -77,7 +77,7 @@ public class ApiClient : IApiClient
         JsonValueKind.Object => e.EnumerateObject().ToDictionary(p => p.Name, p => ToPlain(p.Value)!),
         JsonValueKind.Array => e.EnumerateArray().Select(ToPlain).ToList(),
         JsonValueKind.String => e.GetString(),
-        JsonValueKind.Number => e.TryGetInt32(out var i) ? i : e.GetDecimal(),
+        JsonValueKind.Number => e.TryGetInt32(out var i) ? (object)i : e.GetDecimal(),
         JsonValueKind.True or JsonValueKind.False => e.GetBoolean(),
         _ => null
     };

@@ -1,0 +1,134 @@
+using System.Collections;
+using Dapper;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.Logging.Abstractions;
+using Npgsql;
+using PelteDor.Application.DTOs;
+using PelteDor.Domain.Entities;
+using PelteDor.Web.Components.Admin.Services;
+using PelteDor.Web.Components.Admin.Services.AdminClients;
+
+namespace PelteDor.Tests;
+
+/// <summary>
+/// Issue 6: the company, FAQ, announcement, blog and common-code screens' clients against the real
+/// server.
+/// </summary>
+public class ContentScreensTests : IClassFixture<WebFixture>
+{
+    private readonly WebFixture web;
+
+    public ContentScreensTests(WebFixture web) => this.web = web;
+
+    private HttpClient Api() => web.Client(path: "/peltedor/api/");
+    private static TokenStore Token(bool signedIn = true) => new(null!) { AccessToken = signedIn ? WebFixture.AdminToken() : null };
+
+    /// <summary>
+    /// The browser's NavigationManager, standing at the site's base.
+    /// </summary>
+    private sealed class SiteNavigation : NavigationManager
+    {
+        public SiteNavigation(string baseUri) => Initialize(baseUri, baseUri);
+    }
+
+    private ApiClient Companies(bool signedIn = true) =>
+        new(web.Client(), new SiteNavigation(new Uri(web.Server.BaseAddress, "/peltedor/").ToString()), Token(signedIn));
+
+    [Fact]
+    public async Task Companies_CreateListEditAndDelete()
+    {
+        var api = Companies();
+        var body = new { companyCode = "C100", companyName = "한빛상사", contactPerson = "홍길동", phone = "02-123-4567", email = "a@b.kr", memo = (string?)null };
+
+        Assert.NotNull(await api.PostAsync<object>("company", body));
+        Assert.Null(await api.PostAsync<object>("company", body));
+        var page = (IDictionary<string, object>)(await api.GetAsync<dynamic>("company?page=1&pageSize=20"))!;
+        var row = ((IEnumerable)page["data"]).Cast<IDictionary<string, object>>().Single(r => (string)r["companyCode"] == "C100");
+        var id = (int)row["id"];
+        Assert.NotNull(await api.PutAsync<object>($"company/{id}", new { companyCode = "C100", companyName = "한빛상사(주)", isActive = false }));
+        var edited = (IDictionary<string, object>)(await api.GetAsync<object>($"company/{id}"))!;
+        await api.DeleteAsync($"company/{id}");
+
+        Assert.Equal(1, (int)page["total"]);
+        Assert.Equal(("한빛상사(주)", false), ((string)edited["companyName"], (bool)edited["isActive"]));
+        Assert.Null(await api.GetAsync<object>($"company/{id}"));
+        Assert.Null(await Companies(signedIn: false).GetAsync<object>("company?page=1"));
+    }
+
+    [Fact]
+    public async Task Faqs_CreateReorderUpdateAndDelete()
+    {
+        var api = new FaqBrowserClient(Api(), NullLogger<FaqBrowserClient>.Instance, Token());
+
+        var first = await api.CreateAsync(new Faq { Question = "신고 기한은?", Answer = "5월 31일", SortOrder = 1 });
+        var second = await api.CreateAsync(new Faq { Question = "수임료는?", Answer = "상담 후 안내", SortOrder = 2 });
+        first!.SortOrder = 2; second!.SortOrder = 1;
+        await api.UpdateAsync(first.Id, first);
+        var updated = await api.UpdateAsync(second.Id, second);
+        var ordered = (await api.GetAllAsync()).OrderBy(f => f.SortOrder).Select(f => f.Id).ToList();
+        Assert.True(await api.DeleteAsync(first.Id));
+
+        Assert.Equal(1, updated!.SortOrder);
+        Assert.Equal([second.Id, first.Id], ordered);
+        Assert.Equal([second.Id], (await api.GetAllAsync()).Select(f => f.Id));
+        Assert.Null(await api.CreateAsync(new Faq { Question = "", Answer = "답" }));
+    }
+
+    [Fact]
+    public async Task Announcements_CreateListAndUpdate()
+    {
+        var api = new AnnouncementBrowserClient(Api(), NullLogger<AnnouncementBrowserClient>.Instance, Token());
+
+        var created = await api.CreateAsync(new AnnouncementDto { Title = "신고 기간 안내", SortOrder = 3 });
+        var updated = await api.UpdateAsync(created!.Id, new AnnouncementDto { Title = "신고 기간 연장", IsActive = false });
+
+        Assert.Equal(("신고 기간 연장", false), (updated!.Title, updated.IsActive));
+        Assert.Contains(await api.GetAllAsync(), a => a.Id == created.Id && a.Title == "신고 기간 연장");
+        Assert.Null(await api.CreateAsync(new AnnouncementDto { Title = " " }));
+        Assert.Null(await api.UpdateAsync(created.Id, new AnnouncementDto { Title = "" }));
+    }
+
+    [Fact]
+    public async Task Blog_CreatePublishArchiveRestoreWithCategories()
+    {
+        await using (var conn = new NpgsqlConnection(web.Database.ConnectionString))
+            await conn.ExecuteAsync("INSERT INTO categories (name, slug, sort_order) VALUES ('세무 상식', 'tax-tips', 1)");
+        var categories = await new CategoryBrowserClient(Api(), NullLogger<CategoryBrowserClient>.Instance).GetAllAsync();
+        var api = new BlogBrowserClient(Api(), NullLogger<BlogBrowserClient>.Instance, Token());
+        var draft = new CreateBlogPostDto { Title = "연말정산 준비물", Content = "본문", CategoryId = categories.Single().Id };
+
+        var post = await api.CreateAsync(draft);
+        Assert.False(await api.TogglePublishAsync(post!.Id, new CreateBlogPostDto { Title = draft.Title, Content = draft.Content, IsPublished = true }));
+        Assert.True(await api.TogglePublishAsync(post.Id, new CreateBlogPostDto { Title = draft.Title, Content = draft.Content, CategoryId = draft.CategoryId, SeoTitle = "연말정산", SeoDescription = "준비물", IsPublished = true }));
+        var loaded = await api.GetByIdAsync(post.Id);
+        var (listed, total) = await api.GetAdminPagedAsync();
+        Assert.True(await api.DeleteAsync(post.Id));
+        var (archived, _) = await api.GetArchivedPagedAsync();
+        var (afterDelete, _) = await api.GetAdminPagedAsync();
+        Assert.True(await api.RestoreAsync(post.Id));
+
+        Assert.Equal(("세무 상식", true, draft.CategoryId), (categories.Single().Name, loaded!.IsPublished, loaded.CategoryId));
+        Assert.Equal((post.Id, 1), (listed.Single().Id, total));
+        Assert.Equal([post.Id], archived.Select(p => p.Id));
+        Assert.Empty(afterDelete);
+        Assert.Equal([post.Id], (await api.GetAdminPagedAsync()).Items.Select(p => p.Id));
+    }
+
+    [Fact]
+    public async Task CommonCodes_ListGroupsAddEditAndDelete()
+    {
+        var api = new CommonCodeBrowserClient(Api(), Token(), NullLogger<CommonCodeBrowserClient>.Instance);
+
+        Assert.True(await api.UpsertAsync(new CommonCode { CodeGroup = "FAQ_CATEGORY", CodeValue = "VAT", CodeName = "부가가치세", SortOrder = 9 }));
+        Assert.True(await api.UpsertAsync(new CommonCode { CodeGroup = "FAQ_CATEGORY", CodeValue = "VAT", CodeName = "부가세", SortOrder = 9 }));
+        Assert.False(await api.UpsertAsync(new CommonCode { CodeGroup = "FAQ_CATEGORY", CodeValue = "BAD VALUE", CodeName = "x" }));
+        var groups = await api.GetGroupsAsync();
+        var code = await api.GetAsync("FAQ_CATEGORY", "VAT");
+        Assert.True(await api.DeleteAsync("FAQ_CATEGORY", "VAT"));
+
+        Assert.Contains("FAQ_CATEGORY", groups);
+        Assert.Equal("부가세", code!.CodeName);
+        Assert.DoesNotContain(await api.GetByGroupAsync("FAQ_CATEGORY"), c => c.CodeValue == "VAT");
+        Assert.Empty(await new CommonCodeBrowserClient(Api(), Token(signedIn: false), NullLogger<CommonCodeBrowserClient>.Instance).GetGroupsAsync());
+    }
+}
