@@ -40,11 +40,14 @@ public class AdminScreensTests : IClassFixture<WebFixture>
         var summary = await dashboard.GetSummaryAsync();
         var upcoming = await dashboard.GetUpcomingFilingsAsync(30);
         var recent = await dashboard.GetRecentInquiriesAsync(5);
+        var stats = (System.Text.Json.JsonElement)await dashboard.GetMonthlyStatsAsync(DateTime.Today.ToString("yyyy-MM"));
 
         Assert.True(summary.NewInquiries >= 1 && summary.ThisMonthInquiries >= 1);
         Assert.Contains(summary.RecentInquiries, i => i.Id == inquiry.Id);
         Assert.Contains(upcoming, f => f.ClientId == client.Id);
         Assert.Contains(recent, i => i.Id == inquiry.Id);
+        Assert.Equal(DateTime.Today.ToString("yyyy-MM"), stats.GetProperty("month").GetString());
+        Assert.True(stats.GetProperty("total").GetInt32() >= 1);
     }
 
     [Fact]
