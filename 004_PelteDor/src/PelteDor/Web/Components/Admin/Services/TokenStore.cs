@@ -18,8 +18,8 @@ public record WasmAuthTokenPair(string AccessToken, string RefreshToken, int Exp
 
 /// <summary>
 /// In the browser the tokens live in localStorage, where admin-session.js puts them after login,
-/// so every DI scope (the HttpClient handlers get their own) sees the same values. Where JS cannot
-/// be called synchronously, as during server prerendering, they are kept in memory only.
+/// so the store sees a sign-in made outside .NET. Where JS cannot be called synchronously, as
+/// during server prerendering, they are kept in memory only.
 /// </summary>
 public class TokenStore : ITokenStore
 {
