@@ -522,6 +522,11 @@ app.MapRazorComponents<PelteDor.Web.Components.Admin.App>()
     .AddInteractiveWebAssemblyRenderMode()
     .AllowAnonymous();
 
+// app.Run() disposes the host, and the HTTP handlers of its client factory, when it ends, so what
+// the fatal alert needs is taken first, with an HttpClient of its own.
+var environment = app.Environment;
+var fatalTelegram = new TelegramNotificationService(new HttpClient(), app.Configuration,
+    app.Services.GetRequiredService<ILogger<TelegramNotificationService>>());
 try
 {
     // UseSerilog also assigns the static Log.Logger, so these calls reach the console, file and
@@ -534,18 +539,16 @@ catch (Exception ex)
     // This Fatal event also passes the chat sink's Error threshold, in addition to the explicit
     // alert below.
     Log.Fatal(ex, "애플리케이션 강종");
-    if (!app.Environment.IsDevelopment())
+    if (!environment.IsDevelopment())
     {
         try
         {
-            var alertMessage = $"환경: {app.Environment.EnvironmentName}\n오류: {ex.Message}";
+            var alertMessage = $"환경: {environment.EnvironmentName}\n오류: {ex.Message}";
             // The alert is sent only when TelegramAlertGate allows it for the telegram:fatal key
             // and a 30-minute window.
             if (TelegramAlertGate.ShouldSend("telegram:fatal", alertMessage, TimeSpan.FromMinutes(30), 1))
             {
-                using var scope = app.Services.CreateScope();
-                var telegram = scope.ServiceProvider.GetRequiredService<ITelegramNotificationService>();
-                await telegram.SendErrorAsync("❌ 서버 오류", alertMessage, default);
+                await fatalTelegram.SendErrorAsync("❌ 서버 오류", alertMessage, default);
             }
         }
         catch (Exception telegramEx)

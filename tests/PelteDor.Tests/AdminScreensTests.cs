@@ -1,7 +1,13 @@
+using Bunit;
+using Dapper;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
+using Npgsql;
 using PelteDor.Application.DTOs;
 using PelteDor.Application.Services;
 using PelteDor.Domain.Entities;
+using PelteDor.Web.Components.Admin;
+using PelteDor.Web.Components.Admin.Pages.Inquiries;
 using PelteDor.Web.Components.Admin.Services;
 using PelteDor.Web.Components.Admin.Services.AdminClients;
 
@@ -51,14 +57,21 @@ public class AdminScreensTests : IClassFixture<WebFixture>
     }
 
     [Fact]
-    public async Task InquiryList_ListsTheInquiriesWithTheirStatus()
+    public async Task InquiryList_ListsTheInquiriesWithTheirStatus_PastTheServicePageOf100()
     {
+        await using (var conn = new NpgsqlConnection(web.Database.ConnectionString))
+            await conn.ExecuteAsync("INSERT INTO inquiries (name, phone, message, created_at) SELECT '이전' || n, '010-1234-5678', '상담', NOW() - n * INTERVAL '1 hour' FROM generate_series(1, 105) n");
         var inquiry = await NewInquiry("목록");
+        var (_, total) = await Inquiries().GetPagedAsync(1, 1);
+        await using var ctx = WebFixture.Screen(services => services.AddSingleton<IInquiryBrowserClient>(Inquiries()));
 
-        var (items, total) = await Inquiries().GetPagedAsync(1, 200);
+        var page = ctx.Render<InquiryList>();
 
-        Assert.Contains(items, i => i.Id == inquiry.Id && i.Status == "new");
-        Assert.True(total >= 1);
+        // The first tab gets every inquiry, the oldest of the 105 included.
+        page.WaitForAssertion(() => Assert.Equal(total, page.FindComponents<InquiryTable>()[0].Instance.Inquiries.Count));
+        var all = page.FindComponents<InquiryTable>()[0].Instance.Inquiries;
+        Assert.Contains(all, i => i.Id == inquiry.Id && i.Status == "new");
+        Assert.Contains(all, i => i.Name == "이전105");
     }
 
     [Fact]

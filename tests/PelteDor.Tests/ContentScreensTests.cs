@@ -1,12 +1,16 @@
 using System.Collections;
-using Dapper;
+using Bunit;
 using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
-using Npgsql;
+using MudBlazor;
 using PelteDor.Application.DTOs;
 using PelteDor.Domain.Entities;
+using PelteDor.Web.Components.Admin.Pages.Announcements;
+using PelteDor.Web.Components.Admin.Pages.Companies;
 using PelteDor.Web.Components.Admin.Services;
 using PelteDor.Web.Components.Admin.Services.AdminClients;
+using PelteDor.Web.Components.Admin.Shared;
 
 namespace PelteDor.Tests;
 
@@ -56,6 +60,38 @@ public class ContentScreensTests : IClassFixture<WebFixture>
     }
 
     [Fact]
+    public async Task CompanyEdit_ShowsARefusedUpdateAndStays_ThenSavesAndLeaves()
+    {
+        var api = Companies();
+        await api.PostAsync<object>("company", new { companyCode = "C200", companyName = "가온상사" });
+        await api.PostAsync<object>("company", new { companyCode = "C201", companyName = "나래상사" });
+        var page = (IDictionary<string, object>)(await api.GetAsync<dynamic>("company?page=1&pageSize=20"))!;
+        var id = ((IEnumerable)page["data"]).Cast<IDictionary<string, object>>().Where(r => (string)r["companyCode"] == "C201").Select(r => (int)r["id"]).Single();
+        await using var ctx = WebFixture.Screen(services => services.AddSingleton<IApiClient>(api));
+        var snackbar = ctx.Render<MudSnackbarProvider>();
+        var navigation = ctx.Services.GetRequiredService<NavigationManager>();
+        var start = navigation.Uri;
+        var edit = ctx.Render<CompanyEdit>(p => p.Add(c => c.Id, id));
+
+        // MudBlazor renders again after a change, so a stale button is looked up once more.
+        void Save(string code) => edit.WaitForAssertion(() =>
+        {
+            edit.Find("input").Change(code);
+            edit.FindAll("button").Single(b => b.TextContent.Trim() == "수정").Click();
+        });
+
+        // Another company's code is refused: the error shows and the page stays.
+        edit.WaitForAssertion(() => Assert.Equal("C201", edit.Find("input").GetAttribute("value")));
+        Save("C200");
+        snackbar.WaitForAssertion(() => Assert.Contains("수정 실패", snackbar.Markup));
+        Assert.Equal(start, navigation.Uri);
+
+        Save("C202");
+        snackbar.WaitForAssertion(() => Assert.Contains("고객사가 수정되었습니다.", snackbar.Markup));
+        Assert.True(SpinWait.SpinUntil(() => navigation.Uri.EndsWith("/peltedor/admin/companies"), 5000));
+    }
+
+    [Fact]
     public async Task Faqs_CreateReorderUpdateAndDelete()
     {
         var api = new FaqBrowserClient(Api(), NullLogger<FaqBrowserClient>.Instance, Token());
@@ -89,13 +125,30 @@ public class ContentScreensTests : IClassFixture<WebFixture>
     }
 
     [Fact]
+    public async Task AnnouncementList_IsInTheMenuAndDeletesARowOnceConfirmed()
+    {
+        var api = new AnnouncementBrowserClient(Api(), NullLogger<AnnouncementBrowserClient>.Instance, Token());
+        var created = await api.CreateAsync(new AnnouncementDto { Title = "지난 공지" });
+        await using var ctx = WebFixture.Screen(services => services.AddSingleton<IAnnouncementBrowserClient>(api));
+        var shell = ctx.Render<AdminShell>(p => p.AddChildContent<AnnouncementList>());
+
+        Assert.Single(shell.FindAll("a[href='/peltedor/admin/announcements']"));
+        Assert.Single(shell.FindAll("a[href='/peltedor/admin/common-codes']"));
+        var row = shell.WaitForElements("tbody tr").Single(r => r.TextContent.Contains("지난 공지"));
+        row.QuerySelectorAll("button").Single(b => b.TextContent.Trim() == "삭제").Click();
+        shell.WaitForElements(".mud-dialog button").Single(b => b.TextContent.Trim() == "삭제").Click();
+
+        shell.WaitForAssertion(() => Assert.DoesNotContain("지난 공지", shell.Markup));
+        Assert.DoesNotContain(await api.GetAllAsync(), a => a.Id == created!.Id);
+    }
+
+    [Fact]
     public async Task Blog_CreatePublishArchiveRestoreWithCategories()
     {
-        await using (var conn = new NpgsqlConnection(web.Database.ConnectionString))
-            await conn.ExecuteAsync("INSERT INTO categories (name, slug, sort_order) VALUES ('세무 상식', 'tax-tips', 1)");
+        // The schema seeds the categories whose slugs the tax season calendar names.
         var categories = await new CategoryBrowserClient(Api(), NullLogger<CategoryBrowserClient>.Instance).GetAllAsync();
         var api = new BlogBrowserClient(Api(), NullLogger<BlogBrowserClient>.Instance, Token());
-        var draft = new CreateBlogPostDto { Title = "연말정산 준비물", Content = "본문", CategoryId = categories.Single().Id };
+        var draft = new CreateBlogPostDto { Title = "연말정산 준비물", Content = "본문", CategoryId = categories[1].Id };
 
         var post = await api.CreateAsync(draft);
         Assert.False(await api.TogglePublishAsync(post!.Id, new CreateBlogPostDto { Title = draft.Title, Content = draft.Content, IsPublished = true }));
@@ -107,7 +160,8 @@ public class ContentScreensTests : IClassFixture<WebFixture>
         var (afterDelete, _) = await api.GetAdminPagedAsync();
         Assert.True(await api.RestoreAsync(post.Id));
 
-        Assert.Equal(("세무 상식", true, draft.CategoryId), (categories.Single().Name, loaded!.IsPublished, loaded.CategoryId));
+        Assert.Equal(["vat", "year-end-settlement", "corporate-tax", "income-tax", "real-estate-tax"], categories.Select(c => c.Slug));
+        Assert.Equal(("연말정산", true, draft.CategoryId), (categories[1].Name, loaded!.IsPublished, loaded.CategoryId));
         Assert.Equal((post.Id, 1), (listed.Single().Id, total));
         Assert.Equal([post.Id], archived.Select(p => p.Id));
         Assert.Empty(afterDelete);

@@ -1,7 +1,9 @@
 using System.Net;
 using System.Net.Http.Json;
 using Bunit;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
+using MudBlazor;
 using MudBlazor.Services;
 using PelteDor.Application.DTOs;
 using PelteDor.Application.Seasonal;
@@ -9,6 +11,7 @@ using PelteDor.Domain.Entities;
 using PelteDor.Web.Components.Admin.Pages;
 using PelteDor.Web.Components.Admin.Services;
 using PelteDor.Web.Components.Admin.Services.AdminClients;
+using PelteDor.Web.Components.Admin.Shared;
 
 namespace PelteDor.Tests;
 
@@ -32,6 +35,14 @@ public class TaxAndRevenueScreensTests : IClassFixture<WebFixture>
         var clients = new ClientBrowserClient(api, NullLogger<ClientBrowserClient>.Instance, tokens);
         return (await clients.CreateAsync(new CreateClientDto { Name = name }))!.Id;
     }
+
+    /// <summary>A screen with the client and common-code lists that the forms here read.</summary>
+    private BunitContext Screen(Action<IServiceCollection> services) => WebFixture.Screen(all =>
+    {
+        all.AddSingleton<IClientBrowserClient>(new ClientBrowserClient(api, NullLogger<ClientBrowserClient>.Instance, tokens));
+        all.AddSingleton<ICommonCodeBrowserClient>(new CommonCodeBrowserClient(api, tokens, NullLogger<CommonCodeBrowserClient>.Instance));
+        services(all);
+    });
 
     [Fact]
     public async Task TaxFilings_AddMarkFiledAndDelete()
@@ -92,6 +103,43 @@ public class TaxAndRevenueScreensTests : IClassFixture<WebFixture>
     }
 
     [Fact]
+    public async Task TaxProfiles_SpecialNotesAreSavedOnCreateAndEdit_AndShownAgain()
+    {
+        var profiles = new TaxProfileBrowserClient(api, tokens, NullLogger<TaxProfileBrowserClient>.Instance);
+        var clientId = await NewClientAsync("메모고객");
+        await profiles.CreateAsync(clientId, "개인");
+        await using var ctx = Screen(services => services.AddSingleton<ITaxProfileBrowserClient>(profiles));
+        ctx.Render<MudPopoverProvider>();
+        var snackbar = ctx.Render<MudSnackbarProvider>();
+        var page = ctx.Render<TaxProfiles>();
+        void Save(string notes) => page.WaitForAssertion(() =>
+        {
+            page.Find("textarea").Change(notes);
+            page.Find("#btn-save-profile").Click();
+        });
+        void Open() => page.WaitForElements("tbody tr").Single(r => r.TextContent.Contains("메모고객")).Click();
+
+        Open();
+        Save("창업 감면 대상");
+        snackbar.WaitForAssertion(() => Assert.Contains("세무 프로필이 수정되었습니다.", snackbar.Markup));
+        // Opened again on a fresh visit, the profile shows its notes. A new profile goes to the
+        // newest client, who has none yet.
+        var newClientId = await NewClientAsync("신규고객");
+        page = ctx.Render<TaxProfiles>();
+        Open();
+        Assert.True(SpinWait.SpinUntil(() => page.Find("textarea").GetAttribute("value") == "창업 감면 대상", 10000));
+        page.Find("#btn-add-profile").Click();
+        // The business type is picked as its select would pick it.
+        await page.InvokeAsync(() => page.FindComponents<CommonCodeSelect>()[0].Instance.ValueChanged.InvokeAsync("개인"));
+        Save("신규 메모");
+        snackbar.WaitForAssertion(() => Assert.Contains("세무 프로필이 추가되었습니다.", snackbar.Markup));
+
+        var stored = await profiles.GetAllAsync();
+        Assert.Contains(stored, p => p.ClientId == clientId && p.SpecialNotes == "창업 감면 대상");
+        Assert.Contains(stored, p => p.ClientId == newClientId && p.SpecialNotes == "신규 메모");
+    }
+
+    [Fact]
     public async Task ConsultingActivities_CreateUpdateAndDelete()
     {
         var activities = new ConsultingActivityBrowserClient(api, tokens, NullLogger<ConsultingActivityBrowserClient>.Instance);
@@ -111,6 +159,26 @@ public class TaxAndRevenueScreensTests : IClassFixture<WebFixture>
         Assert.Equal(id, one!.Id);
         Assert.Empty(await activities.GetByClientIdAsync(clientId));
         Assert.Equal(HttpStatusCode.NotFound, (await api.GetAsync($"consultingactivity/{id}")).StatusCode);
+    }
+
+    [Fact]
+    public async Task ConsultingActivities_EditingOnTheScreenKeepsTheOutcome()
+    {
+        var activities = new ConsultingActivityBrowserClient(api, tokens, NullLogger<ConsultingActivityBrowserClient>.Instance);
+        var clientId = await NewClientAsync("화면고객");
+        var id = await activities.CreateAsync(clientId, "방문상담", DateTime.Today, "세무조사 대응");
+        await activities.UpdateAsync(id, "자료 요청함", DateTime.Today);
+        await using var ctx = Screen(services => services.AddSingleton<IConsultingActivityBrowserClient>(activities));
+        ctx.Render<MudPopoverProvider>();
+        var dialogs = ctx.Render<MudDialogProvider>();
+        var snackbar = ctx.Render<MudSnackbarProvider>();
+        var page = ctx.Render<ConsultingActivities>();
+
+        page.WaitForElements("tbody tr").Single(r => r.TextContent.Contains("세무조사 대응")).QuerySelector("button")!.Click();
+        dialogs.WaitForElements("button").Single(b => b.TextContent.Trim() == "저장").Click();
+
+        snackbar.WaitForAssertion(() => Assert.Contains("활동이 업데이트되었습니다.", snackbar.Markup));
+        Assert.Equal("자료 요청함", (await activities.GetByClientIdAsync(clientId)).Single().Outcome);
     }
 
     [Fact]

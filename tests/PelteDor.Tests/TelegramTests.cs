@@ -1,7 +1,10 @@
+using System.Diagnostics;
 using System.Net;
+using System.Net.Sockets;
 using System.Net.Http.Json;
 using System.Text.Json;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.Configuration;
 using Npgsql;
 using PelteDor.Web.Logging;
 
@@ -118,6 +121,34 @@ public class TelegramTests : IClassFixture<TelegramWeb>
         texts = await web.Texts(TelegramWeb.SystemChat, t => t.Contains(tag));
         Assert.Single(texts, t => t.Contains(tag) && t.Contains("InvalidOperationException: boom"));
         Assert.DoesNotContain(texts, t => t.Contains("info"));
+    }
+
+    [Fact]
+    public async Task AFailedStart_AlertsTheSystemChatOnce_AndEndsWithTheOriginalError()
+    {
+        // The server's own build, started outside development on a port that is already taken.
+        using var taken = new TcpListener(IPAddress.Loopback, 0);
+        taken.Start();
+        var start = new ProcessStartInfo("dotnet", $"PelteDor.Web.dll --urls http://127.0.0.1:{((IPEndPoint)taken.LocalEndpoint).Port}")
+        {
+            WorkingDirectory = AppContext.BaseDirectory,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+        };
+        var settings = web.Get<IConfiguration>();
+        start.Environment["ASPNETCORE_ENVIRONMENT"] = "Staging";
+        foreach (var key in new[] { "ConnectionStrings:Default", "Telegram:ApiBaseUrl", "Telegram:BotToken", "Telegram:ChatId", "Telegram:SystemChatId" })
+            start.Environment[key.Replace(":", "__")] = settings[key];
+
+        using var server = Process.Start(start)!;
+        _ = server.StandardOutput.ReadToEndAsync();
+        var error = await server.StandardError.ReadToEndAsync();
+        await server.WaitForExitAsync();
+
+        Assert.NotEqual(0, server.ExitCode);
+        Assert.Contains("address already in use", error);
+        var alert = Assert.Single(await web.Texts(TelegramWeb.SystemChat, t => t.Contains("서버 오류")), t => t.Contains("서버 오류"));
+        Assert.Contains("환경: Staging\n오류: Failed to bind", alert);
     }
 
     [Fact]

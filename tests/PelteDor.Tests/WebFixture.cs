@@ -1,10 +1,12 @@
 using System.IdentityModel.Tokens.Jwt;
 using System.Net.Http.Headers;
 using System.Security.Claims;
+using Bunit;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.IdentityModel.Tokens;
+using MudBlazor.Services;
 
 namespace PelteDor.Tests;
 
@@ -54,6 +56,23 @@ public class WebFixture : WebApplicationFactory<Program>, IAsyncLifetime
             signingCredentials: new SigningCredentials(
                 new SymmetricSecurityKey(System.Text.Encoding.ASCII.GetBytes(JwtSecret)), SecurityAlgorithms.HmacSha256));
         return new JwtSecurityTokenHandler().WriteToken(token);
+    }
+
+    /// <summary>
+    /// A component context signed in as the operator, with MudBlazor and the services a screen
+    /// injects.
+    /// </summary>
+    public static BunitContext Screen(Action<IServiceCollection> services)
+    {
+        // The screens call the test server, which is slower than bunit's one-second wait when the
+        // test classes run side by side.
+        BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(10);
+        var ctx = new BunitContext();
+        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
+        ctx.Services.AddMudServices();
+        ctx.AddAuthorization().SetAuthorized("admin");
+        services(ctx.Services);
+        return ctx;
     }
 
     public T Get<T>() where T : notnull => Services.CreateScope().ServiceProvider.GetRequiredService<T>();

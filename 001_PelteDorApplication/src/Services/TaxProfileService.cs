@@ -66,6 +66,7 @@ public class TaxProfileService
         string? accountingMethod,
         DateTime? nextFilingDueDate,
         string taxRiskLevel = "normal",
+        string? specialNotes = null,
         CancellationToken ct = default)
     {
         var profile = await _repository.GetByIdAsync(profileId, ct);
@@ -81,6 +82,7 @@ public class TaxProfileService
 
         profile.NextFilingDueDate = nextFilingDueDate;
         profile.TaxRiskLevel = taxRiskLevel;
+        profile.SpecialNotes = specialNotes;
         profile.UpdatedAt = DateTime.UtcNow;
 
         await _repository.UpdateAsync(profile, ct);

@@ -113,7 +113,8 @@ public class TaxProfileController : ControllerBase
                 request.BusinessType,
                 request.AccountingMethod,
                 request.NextFilingDueDate,
-                request.TaxRiskLevel);
+                request.TaxRiskLevel,
+                request.SpecialNotes);
 
             return Ok(new { message = "세무 프로필이 수정되었습니다." });
         }
@@ -148,5 +149,6 @@ public class TaxProfileController : ControllerBase
         string? BusinessType = null,
         string? AccountingMethod = null,
         DateTime? NextFilingDueDate = null,
-        string TaxRiskLevel = "normal");
+        string TaxRiskLevel = "normal",
+        string? SpecialNotes = null);
 }

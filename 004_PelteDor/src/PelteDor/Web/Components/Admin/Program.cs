@@ -25,7 +25,7 @@ builder.Services.AddScoped<CustomAuthenticationStateProvider>();
 builder.Services.AddScoped<AuthenticationStateProvider>(sp => sp.GetRequiredService<CustomAuthenticationStateProvider>());
 
 builder.Services.AddScoped<TokenRefreshHandler>();
-builder.Services.AddHttpClient<IApiClient, ApiClient>();
+builder.Services.AddHttpClient<IApiClient, ApiClient>().AddHttpMessageHandler<TokenRefreshHandler>();
 // The clients call paths relative to the API folder: "client?page=1" resolves to
 // /peltedor/api/client.
 var apiBaseAddress = new Uri(new Uri(builder.HostEnvironment.BaseAddress), "api/");

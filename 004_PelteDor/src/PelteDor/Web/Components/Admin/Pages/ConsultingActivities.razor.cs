@@ -476,6 +476,7 @@ public class ConsultingActivities : ComponentBase
                 // date or description in the dialog are not saved by this call.
                 await ActivityClient.UpdateAsync(
                     id: editingActivity.Id,
+                    outcome: editingActivity.Outcome,
                     nextFollowupDate: activityForm.NextFollowupDate);
                 Snackbar.Add("활동이 업데이트되었습니다.", Severity.Success);
                 CloseDialog();

@@ -470,7 +470,8 @@ public class TaxProfiles : ComponentBase
                     businessType: profileForm.BusinessType,
                     accountingMethod: null,
                     nextFilingDueDate: profileForm.NextFilingDueDate,
-                    taxRiskLevel: profileForm.TaxRiskLevel
+                    taxRiskLevel: profileForm.TaxRiskLevel,
+                    specialNotes: profileForm.SpecialNotes
                 );
                 Snackbar.Add("세무 프로필이 수정되었습니다.", Severity.Success);
             }
@@ -496,7 +497,8 @@ public class TaxProfiles : ComponentBase
                         businessType: profileForm.BusinessType,
                         accountingMethod: null,
                         nextFilingDueDate: profileForm.NextFilingDueDate,
-                        taxRiskLevel: profileForm.TaxRiskLevel
+                        taxRiskLevel: profileForm.TaxRiskLevel,
+                        specialNotes: profileForm.SpecialNotes
                     );
                     Snackbar.Add("세무 프로필이 추가되었습니다.", Severity.Success);
                 }

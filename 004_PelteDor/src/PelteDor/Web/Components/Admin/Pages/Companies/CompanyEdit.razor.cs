@@ -72,7 +72,7 @@ public partial class CompanyEdit : ComponentBase
         try
         {
             // Unlike create, the update body carries isActive.
-            await ApiClient.PutAsync<object>($"company/{Id}", new
+            var updated = await ApiClient.PutAsync<object>($"company/{Id}", new
             {
                 companyCode = model.CompanyCode,
                 companyName = model.CompanyName,
@@ -82,6 +82,8 @@ public partial class CompanyEdit : ComponentBase
                 memo = model.Memo,
                 isActive = model.IsActive
             });
+            // ApiClient gives null for a refused or failed request.
+            if (updated == null) throw new InvalidOperationException("서버가 수정을 거부했습니다.");
 
             Snackbar.Add("고객사가 수정되었습니다.", MudBlazor.Severity.Success);
             Navigation.NavigateTo("/peltedor/admin/companies");

@@ -128,11 +128,12 @@ public class InquiryList : ComponentBase
         isLoading = true;
         try
         {
-            // Loads only the first page of up to 200 items; any inquiries past that never appear
-            // in any tab. The total is not used.
-            var (items, total) = await InquiryClient.GetPagedAsync(page: 1, pageSize: 200);
+            // Loads up to 200 items as two pages of 100, the most the service gives a page; any
+            // inquiries past that never appear in any tab. The total is not used.
+            var (items, total) = await InquiryClient.GetPagedAsync(page: 1, pageSize: 100);
+            var (more, _) = await InquiryClient.GetPagedAsync(page: 2, pageSize: 100);
             // Copied to a list so the tabs can read it as an IReadOnlyList.
-            allInquiries = items.ToList();
+            allInquiries = items.Concat(more).ToList();
         }
         catch
         {

@@ -61,6 +61,6 @@ public interface ITaxProfileBrowserClient
 {
     Task<List<TaxProfile>> GetAllAsync(CancellationToken ct = default);
     Task<int> CreateAsync(int clientId, string businessType, CancellationToken ct = default);
-    Task UpdateAsync(int id, string? businessType = null, string? accountingMethod = null, DateTime? nextFilingDueDate = null, string taxRiskLevel = "normal", CancellationToken ct = default);
+    Task UpdateAsync(int id, string? businessType = null, string? accountingMethod = null, DateTime? nextFilingDueDate = null, string taxRiskLevel = "normal", string? specialNotes = null, CancellationToken ct = default);
     Task DeleteAsync(int id, CancellationToken ct = default);
 }

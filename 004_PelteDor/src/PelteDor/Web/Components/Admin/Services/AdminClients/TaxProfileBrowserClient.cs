@@ -71,12 +71,12 @@ public class TaxProfileBrowserClient : ITaxProfileBrowserClient
         }
     }
 
-    public async Task UpdateAsync(int id, string? businessType = null, string? accountingMethod = null, DateTime? nextFilingDueDate = null, string taxRiskLevel = "normal", CancellationToken ct = default)
+    public async Task UpdateAsync(int id, string? businessType = null, string? accountingMethod = null, DateTime? nextFilingDueDate = null, string taxRiskLevel = "normal", string? specialNotes = null, CancellationToken ct = default)
     {
         try
         {
             EnsureAuthHeader();
-            var data = new { businessType, accountingMethod, nextFilingDueDate, taxRiskLevel };
+            var data = new { businessType, accountingMethod, nextFilingDueDate, taxRiskLevel, specialNotes };
             var response = await _httpClient.PutAsJsonAsync($"{BaseUrl}/{id}", data, ct);
             response.EnsureSuccessStatusCode();
         }
