@@ -57,8 +57,8 @@ public class TaxProfileService
 
     /// <summary>
     /// A blank businessType or accountingMethod keeps the stored value, so neither can be cleared
-    /// here. NextFilingDueDate and TaxRiskLevel are always overwritten: a null date clears it, and
-    /// leaving out taxRiskLevel resets a "high" profile to "normal".
+    /// here. NextFilingDueDate, TaxRiskLevel and SpecialNotes are always overwritten: a null date or
+    /// null notes clear them, and leaving out taxRiskLevel resets a "high" profile to "normal".
     /// </summary>
     public async Task UpdateAsync(
         int profileId,
