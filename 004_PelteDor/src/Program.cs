@@ -493,6 +493,12 @@ using (var scope = app.Services.CreateScope())
 
 // Configure pipeline
 app.UsePathBase("/peltedor");
+// The error handler comes first, so it catches what the middleware below throws.
+if (!app.Environment.IsDevelopment())
+{
+    app.UseExceptionHandler("/Error");
+    app.UseHsts();
+}
 // Order matters here. Compression wraps the static file responses. The rate limiter follows
 // routing so it can resolve endpoint policies. Authentication must precede authorization, and
 // antiforgery comes after both.
@@ -504,12 +510,6 @@ app.UseRateLimiter();
 app.UseAuthentication();
 app.UseAuthorization();
 app.UseAntiforgery();
-
-if (!app.Environment.IsDevelopment())
-{
-    app.UseExceptionHandler("/Error");
-    app.UseHsts();
-}
 
 app.MapControllers();
 app.MapFastEndpoints();

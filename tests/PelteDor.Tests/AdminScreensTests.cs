@@ -1,12 +1,15 @@
 using Bunit;
+using Microsoft.AspNetCore.Components;
 using Dapper;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
+using MudBlazor;
 using Npgsql;
 using PelteDor.Application.DTOs;
 using PelteDor.Application.Services;
 using PelteDor.Domain.Entities;
 using PelteDor.Web.Components.Admin;
+using PelteDor.Web.Components.Admin.Pages.Clients;
 using PelteDor.Web.Components.Admin.Pages.Inquiries;
 using PelteDor.Web.Components.Admin.Services;
 using PelteDor.Web.Components.Admin.Services.AdminClients;
@@ -153,6 +156,28 @@ public class AdminScreensTests : IClassFixture<WebFixture>
         Assert.Null(await api.CreateAsync(new CreateClientDto { Name = " " }));
         Assert.Null(await api.UpdateAsync(created.Id, new CreateClientDto { Name = "" }));
         Assert.Null(await api.UpdateAsync(999999, new CreateClientDto { Name = "없음" }));
+    }
+
+    [Fact]
+    public async Task ClientEdit_StaysOnTheFormWhenTheSaveIsRefused()
+    {
+        await using var ctx = WebFixture.Screen(services => services
+            .AddSingleton<IClientBrowserClient>(Clients(signedIn: false))
+            .AddSingleton<ICommonCodeBrowserClient>(new CommonCodeBrowserClient(Api(), Token(), NullLogger<CommonCodeBrowserClient>.Instance)));
+        ctx.Render<MudPopoverProvider>();
+        var snackbar = ctx.Render<MudSnackbarProvider>();
+        var navigation = ctx.Services.GetRequiredService<NavigationManager>();
+        var start = navigation.Uri;
+        var edit = ctx.Render<ClientEdit>();
+
+        edit.WaitForAssertion(() => edit.Find("input").Change("거절고객"));
+        edit.FindAll("button").Single(b => b.TextContent.Trim() == "저장").Click();
+
+        snackbar.WaitForAssertion(() => Assert.Contains("등록에 실패했습니다.", snackbar.Markup));
+        // The button reads 저장 again once the save has run to its end.
+        edit.WaitForAssertion(() => Assert.Single(edit.FindAll("button"), b => b.TextContent.Trim() == "저장"));
+        Assert.Equal(start, navigation.Uri);
+        Assert.Equal("거절고객", edit.Find("input").GetAttribute("value"));
     }
 
     [Fact]

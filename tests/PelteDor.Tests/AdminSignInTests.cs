@@ -1,9 +1,14 @@
 using System.Net;
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
+using Bunit;
 using Microsoft.AspNetCore.Identity;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.JSInterop;
 using PelteDor.Domain.Entities;
 using PelteDor.Domain.Interfaces;
+using PelteDor.Web.Components.Admin.Services;
+using PelteDor.Web.Components.Admin.Shared;
 using PelteDor.Web.Services;
 
 namespace PelteDor.Tests;
@@ -100,5 +105,31 @@ public class AdminSignInTests : IClassFixture<AdminSignInWeb>
 
         Assert.All(statuses.Take(10), s => Assert.Equal(HttpStatusCode.NoContent, s));
         Assert.Equal(HttpStatusCode.TooManyRequests, statuses[10]);
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public async Task LoginForm_OpensOnlyOnceTheScriptHasBoundIt(bool scriptLoaded)
+    {
+        await using var ctx = WebFixture.Screen(services => services.AddScoped<ILocalStorageService, LocalStorageService>());
+        if (!scriptLoaded)
+            ctx.JSInterop.SetupVoid("peltedorAdminSession.bindLoginForm").SetException(new JSException("peltedorAdminSession is not defined"));
+
+        var form = ctx.Render<AdminLoginForm>();
+
+        // A form the script has not bound would submit itself with GET, the password in the URL.
+        form.WaitForAssertion(() => Assert.Single(ctx.JSInterop.Invocations["peltedorAdminSession.bindLoginForm"]));
+        form.WaitForAssertion(() => Assert.Equal(!scriptLoaded, form.Find("#admin-login-submit").HasAttribute("disabled")));
+    }
+
+    [Fact]
+    public async Task AdminPages_HaveAHeadOutletForTheirTitles()
+    {
+        var html = await web.Client().GetStringAsync("admin/login");
+        var head = html[..html.IndexOf("</head>", StringComparison.Ordinal)];
+
+        Assert.Contains("Microsoft.AspNetCore.Components.Web.HeadOutlet", head);
+        Assert.DoesNotContain("<component", head);
     }
 }

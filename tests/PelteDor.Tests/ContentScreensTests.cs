@@ -7,7 +7,9 @@ using MudBlazor;
 using PelteDor.Application.DTOs;
 using PelteDor.Domain.Entities;
 using PelteDor.Web.Components.Admin.Pages.Announcements;
+using PelteDor.Web.Components.Admin.Pages.Blog;
 using PelteDor.Web.Components.Admin.Pages.Companies;
+using PelteDor.Web.Components.Admin.Pages.Faqs;
 using PelteDor.Web.Components.Admin.Services;
 using PelteDor.Web.Components.Admin.Services.AdminClients;
 using PelteDor.Web.Components.Admin.Shared;
@@ -57,6 +59,8 @@ public class ContentScreensTests : IClassFixture<WebFixture>
         Assert.Equal(("한빛상사(주)", false), ((string)edited["companyName"], (bool)edited["isActive"]));
         Assert.Null(await api.GetAsync<object>($"company/{id}"));
         Assert.Null(await Companies(signedIn: false).GetAsync<object>("company?page=1"));
+        // Deleting it again is refused, and the caller hears of it.
+        await Assert.ThrowsAsync<HttpRequestException>(() => api.DeleteAsync($"company/{id}"));
     }
 
     [Fact]
@@ -111,6 +115,24 @@ public class ContentScreensTests : IClassFixture<WebFixture>
     }
 
     [Fact]
+    public async Task FaqList_MovesAnItemDownPastANeighbourOfTheSameOrder()
+    {
+        var api = new FaqBrowserClient(Api(), NullLogger<FaqBrowserClient>.Instance, Token());
+        await api.CreateAsync(new Faq { Question = "같은 순서 가", Answer = "가", SortOrder = 50 });
+        await api.CreateAsync(new Faq { Question = "같은 순서 나", Answer = "나", SortOrder = 50 });
+        await using var ctx = WebFixture.Screen(services => services.AddSingleton<IFaqBrowserClient>(api));
+        var page = ctx.Render<FaqList>();
+        List<string> Order() => page.FindAll("tbody tr").Select(r => r.TextContent).Where(t => t.Contains("같은 순서"))
+            .Select(t => t.Contains("같은 순서 가") ? "가" : "나").ToList();
+
+        page.WaitForElements("tbody tr");
+        var before = Order();
+        page.FindAll("tbody tr").First(r => r.TextContent.Contains("같은 순서")).QuerySelectorAll("button")[1].Click();
+
+        page.WaitForAssertion(() => Assert.Equal(Enumerable.Reverse(before), Order()));
+    }
+
+    [Fact]
     public async Task Announcements_CreateListAndUpdate()
     {
         var api = new AnnouncementBrowserClient(Api(), NullLogger<AnnouncementBrowserClient>.Instance, Token());
@@ -122,6 +144,28 @@ public class ContentScreensTests : IClassFixture<WebFixture>
         Assert.Contains(await api.GetAllAsync(), a => a.Id == created.Id && a.Title == "신고 기간 연장");
         Assert.Null(await api.CreateAsync(new AnnouncementDto { Title = " " }));
         Assert.Null(await api.UpdateAsync(created.Id, new AnnouncementDto { Title = "" }));
+    }
+
+    [Fact]
+    public async Task AnnouncementEdit_StaysOnTheFormWhenTheSaveIsRefused()
+    {
+        var api = new AnnouncementBrowserClient(Api(), NullLogger<AnnouncementBrowserClient>.Instance, Token(signedIn: false));
+        await using var ctx = WebFixture.Screen(services => services.AddSingleton<IAnnouncementBrowserClient>(api)
+            .AddSingleton<ICommonCodeBrowserClient>(new CommonCodeBrowserClient(Api(), Token(), NullLogger<CommonCodeBrowserClient>.Instance)));
+        ctx.Render<MudPopoverProvider>();
+        var snackbar = ctx.Render<MudSnackbarProvider>();
+        var navigation = ctx.Services.GetRequiredService<NavigationManager>();
+        var start = navigation.Uri;
+        var edit = ctx.Render<AnnouncementEdit>();
+
+        edit.Find("input").Change("거절될 공지");
+        edit.FindAll("button").Single(b => b.TextContent.Trim() == "저장").Click();
+
+        snackbar.WaitForAssertion(() => Assert.Contains("저장 실패", snackbar.Markup));
+        // The button reads 저장 again once the save has run to its end.
+        edit.WaitForAssertion(() => Assert.Single(edit.FindAll("button"), b => b.TextContent.Trim() == "저장"));
+        Assert.Equal(start, navigation.Uri);
+        Assert.Equal("거절될 공지", edit.Find("input").GetAttribute("value"));
     }
 
     [Fact]
@@ -166,6 +210,26 @@ public class ContentScreensTests : IClassFixture<WebFixture>
         Assert.Equal([post.Id], archived.Select(p => p.Id));
         Assert.Empty(afterDelete);
         Assert.Equal([post.Id], (await api.GetAdminPagedAsync()).Items.Select(p => p.Id));
+    }
+
+    [Fact]
+    public async Task BlogCreate_ReportsASaveThatCannotReachTheServer_AndKeepsThePost()
+    {
+        // Nothing listens on this local port, so the post request fails as on a lost network.
+        var offline = new HttpClient { BaseAddress = new Uri("http://127.0.0.1:1/peltedor/api/") };
+        await using var ctx = WebFixture.Screen(services => services
+            .AddSingleton<ICategoryBrowserClient>(new CategoryBrowserClient(Api(), NullLogger<CategoryBrowserClient>.Instance))
+            .AddSingleton<IBlogBrowserClient>(new BlogBrowserClient(offline, NullLogger<BlogBrowserClient>.Instance, Token())));
+        ctx.Render<MudPopoverProvider>();
+        var snackbar = ctx.Render<MudSnackbarProvider>();
+        var page = ctx.Render<BlogCreate>();
+
+        page.Find("input").Change("끊긴 저장");
+        page.Find("textarea").Change("본문");
+        page.FindAll("button").Single(b => b.TextContent.Trim() == "저장").Click();
+
+        snackbar.WaitForAssertion(() => Assert.Contains("저장 실패", snackbar.Markup));
+        Assert.Equal("끊긴 저장", page.Find("input").GetAttribute("value"));
     }
 
     [Fact]

@@ -94,6 +94,8 @@ public class TaxAndRevenueScreensTests : IClassFixture<WebFixture>
         await profiles.UpdateAsync(id, "법인", accountingMethod: "복식부기", nextFilingDueDate: new DateTime(2027, 3, 31), taxRiskLevel: "high");
         // A blank accounting method keeps the stored one.
         await profiles.UpdateAsync(id, null, accountingMethod: null, nextFilingDueDate: new DateTime(2027, 3, 31), taxRiskLevel: "high");
+        // A caller that sends no risk level keeps the stored one.
+        (await api.PutAsJsonAsync($"taxprofile/{id}", new { accountingMethod = "복식부기", nextFilingDueDate = new DateTime(2027, 3, 31) })).EnsureSuccessStatusCode();
         var updated = (await profiles.GetAllAsync()).Single(p => p.Id == id);
         await profiles.DeleteAsync(id);
 
@@ -150,6 +152,10 @@ public class TaxAndRevenueScreensTests : IClassFixture<WebFixture>
         var byClient = await activities.GetByClientIdAsync(clientId);
         var followups = await activities.GetPendingFollowupsAsync();
         var one = await api.GetFromJsonAsync<ConsultingActivity>($"consultingactivity/{id}");
+        // A refused update or delete reaches the caller, which reports it.
+        var signedOut = new ConsultingActivityBrowserClient(web.Client(path: "/peltedor/api/"), new TokenStore(null!), NullLogger<ConsultingActivityBrowserClient>.Instance);
+        await Assert.ThrowsAsync<HttpRequestException>(() => signedOut.UpdateAsync(id, "거절", null));
+        await Assert.ThrowsAsync<HttpRequestException>(() => signedOut.DeleteAsync(id));
         await activities.DeleteAsync(id);
 
         // The update changes outcome and follow-up only; type and description stay.

@@ -65,7 +65,7 @@ public class TaxProfileService
         string? businessType,
         string? accountingMethod,
         DateTime? nextFilingDueDate,
-        string taxRiskLevel = "normal",
+        string? taxRiskLevel = null,
         string? specialNotes = null,
         CancellationToken ct = default)
     {
@@ -81,7 +81,9 @@ public class TaxProfileService
             profile.AccountingMethod = accountingMethod.Trim();
 
         profile.NextFilingDueDate = nextFilingDueDate;
-        profile.TaxRiskLevel = taxRiskLevel;
+        // An omitted risk level keeps the stored one, as business type and accounting method do.
+        if (!string.IsNullOrWhiteSpace(taxRiskLevel))
+            profile.TaxRiskLevel = taxRiskLevel;
         profile.SpecialNotes = specialNotes;
         profile.UpdatedAt = DateTime.UtcNow;
 

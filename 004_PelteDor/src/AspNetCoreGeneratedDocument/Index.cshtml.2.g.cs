@@ -243,12 +243,14 @@ using Microsoft.AspNetCore.Mvc.RazorPages
                                                 {
                                                     "filed" => "bg-success-subtle text-success",
                                                     "overdue" => "bg-danger-subtle text-danger",
+                                                    _ when daysLeft < 0 => "bg-danger-subtle text-danger",
                                                     _ => "bg-warning-subtle text-warning-emphasis",
                                                 };
                                                 var displayStatus = filing.Status switch
                                                 {
                                                     "filed" => "신고 완료",
                                                     "overdue" => "기한 초과",
+                                                    _ when daysLeft < 0 => "기한 초과",
                                                     _ => $"D-{daysLeft}"
                                                 };
 

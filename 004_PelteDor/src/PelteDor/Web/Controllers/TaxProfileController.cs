@@ -149,6 +149,6 @@ public class TaxProfileController : ControllerBase
         string? BusinessType = null,
         string? AccountingMethod = null,
         DateTime? NextFilingDueDate = null,
-        string TaxRiskLevel = "normal",
+        string? TaxRiskLevel = null,
         string? SpecialNotes = null);
 }

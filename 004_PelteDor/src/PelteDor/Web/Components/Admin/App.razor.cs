@@ -11,13 +11,14 @@ namespace PelteDor.Web.Components.Admin;
 public class App : ComponentBase
 {
     /// <summary>
-    /// Head markup is emitted as one raw string, so its contents are never diffed by the renderer.
+    /// Head markup (all but the HeadOutlet) is emitted as one raw string, so its contents are never
+    /// diffed by the renderer.
     /// The inline script runs before the body is parsed and sets 'admin-login-route' on the root
     /// element when the path ends with '/admin/login', compared case-insensitively. The loading
     /// script further down depends on that class already being present.
     /// </summary>
     private const string HeadMarkup =
-        "<head><meta charset=\"utf-8\">\n    <meta name=\"viewport\" content=\"width=device-width, initial-scale=1.0\">\n    <title>한결 세무회계 - 관리자</title>\n    <base href=\"/peltedor/\">\n    <link rel=\"icon\" type=\"image/svg+xml\" href=\"/peltedor/favicon.svg\">\n    <link rel=\"alternate icon\" href=\"/peltedor/favicon.ico\">\n    <link href=\"https://fonts.googleapis.com/css2?family=Noto+Sans+KR:wght@400;500;700&display=swap\" rel=\"stylesheet\">\n    <link href=\"https://fonts.googleapis.com/icon?family=Material+Icons\" rel=\"stylesheet\">\n    <link href=\"_content/MudBlazor/MudBlazor.min.css\" rel=\"stylesheet\">\n    <script>\n        window.peltedorAdminBuildVersion = 'unknown';\n        window.peltedorAdminComponent = 'AdminApp';\n        document.documentElement.classList.toggle(\n            'admin-login-route',\n            window.location.pathname.toLowerCase().endsWith('/admin/login'));\n    </script>\n    <link rel=\"stylesheet\" href=\"css/admin.css\">\n    <component type=\"typeof(HeadOutlet)\" render-mode=\"InteractiveWebAssembly\"></component></head>\n";
+        "<meta charset=\"utf-8\">\n    <meta name=\"viewport\" content=\"width=device-width, initial-scale=1.0\">\n    <title>한결 세무회계 - 관리자</title>\n    <base href=\"/peltedor/\">\n    <link rel=\"icon\" type=\"image/svg+xml\" href=\"/peltedor/favicon.svg\">\n    <link rel=\"alternate icon\" href=\"/peltedor/favicon.ico\">\n    <link href=\"https://fonts.googleapis.com/css2?family=Noto+Sans+KR:wght@400;500;700&display=swap\" rel=\"stylesheet\">\n    <link href=\"https://fonts.googleapis.com/icon?family=Material+Icons\" rel=\"stylesheet\">\n    <link href=\"_content/MudBlazor/MudBlazor.min.css\" rel=\"stylesheet\">\n    <script>\n        window.peltedorAdminBuildVersion = 'unknown';\n        window.peltedorAdminComponent = 'AdminApp';\n        document.documentElement.classList.toggle(\n            'admin-login-route',\n            window.location.pathname.toLowerCase().endsWith('/admin/login'));\n    </script>\n    <link rel=\"stylesheet\" href=\"css/admin.css\">\n    ";
 
     /// <summary>
     /// The element id 'components-reconnect-modal' is the id the Blazor script looks up for its
@@ -153,7 +154,13 @@ public class App : ComponentBase
         builder.AddMarkupContent(0, "<!DOCTYPE html>\n");
         builder.OpenElement(1, "html");
         builder.AddAttribute(2, "lang", "ko");
+        builder.OpenElement(16, "head");
         builder.AddMarkupContent(3, HeadMarkup);
+        // Page titles and head content set by the routed pages render here, in the browser.
+        builder.OpenComponent<Microsoft.AspNetCore.Components.Web.HeadOutlet>(17);
+        builder.AddComponentRenderMode(Microsoft.AspNetCore.Components.Web.RenderMode.InteractiveWebAssembly);
+        builder.CloseComponent();
+        builder.CloseElement();
 
         builder.OpenElement(4, "body");
         builder.AddMarkupContent(5, ReconnectModalMarkup);

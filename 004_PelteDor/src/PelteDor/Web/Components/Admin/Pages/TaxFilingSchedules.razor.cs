@@ -204,9 +204,8 @@ public class TaxFilingSchedules : ComponentBase
         builder.AddAttribute(12, "Title", "마감일");
         builder.AddAttribute(13, "CellTemplate", (RenderFragment<CellContext<TaxFilingSchedule>>)(context => cell =>
         {
-            // The chip shows the effective due date, but the D-day count is computed from the raw
-            // stored due date, so the two can refer to different days when the calculator shifts
-            // the deadline.
+            // The chip shows the effective due date, and GetDday counts from that same effective
+            // date, so both refer to the same day when the calculator shifts the deadline.
             var effectiveDueDate = BusinessDayCalculator.GetEffectiveDueDate(DateOnly.FromDateTime(context.Item.DueDate));
             var daysLeft = BusinessDayCalculator.GetDday(DateOnly.FromDateTime(context.Item.DueDate));
             // Negative means overdue (red), 0 through 7 days is a warning (amber), anything

@@ -410,6 +410,7 @@ public class TaxProfiles : ComponentBase
             // Failures are reported but not rethrown, so callers such as SaveProfile continue as
             // if the reload had finished.
             Snackbar.Add($"데이터 로드 실패: {ex.Message}", Severity.Error);
+            profiles ??= new List<TaxProfile>(); // Stop loading
         }
     }
 

@@ -11,8 +11,8 @@ using PelteDor.Application.Interfaces;
 namespace PelteDor.Web.Components.Admin.Services;
 
 /// <summary>
-/// Generic API caller that swallows every failure and returns default, so a null or zero result can
-/// mean an error status, a network fault or a bad payload.
+/// Generic API caller whose reads and writes swallow every failure and return default, so a null or
+/// zero result can mean an error status, a network fault or a bad payload; deletes throw.
 /// </summary>
 public class ApiClient : IApiClient
 {
@@ -125,16 +125,12 @@ public class ApiClient : IApiClient
     }
 
     /// <summary>
-    /// Neither the status code nor any exception is reported, so callers cannot tell whether the
-    /// delete happened.
+    /// A refused delete or a network fault throws, so callers can tell whether the delete happened.
     /// </summary>
     public async Task DeleteAsync(string endpoint)
     {
-        try
-        {
-            await _httpClient.DeleteAsync(BuildApiUri(endpoint));
-        }
-        catch { }
+        var response = await _httpClient.DeleteAsync(BuildApiUri(endpoint));
+        response.EnsureSuccessStatusCode();
     }
 
     private Uri BuildApiUri(string endpoint)

@@ -103,7 +103,7 @@ public class AdminLoginForm : ComponentBase
                 paper.OpenElement(28, "button");
                 paper.AddAttribute(29, "type", "submit");
                 paper.AddAttribute(30, "id", "admin-login-submit");
-                // The button stays disabled until the script binding has been attempted, so a
+                // The button stays disabled until the script binding has succeeded, so a
                 // submit cannot bypass the bound handler.
                 paper.AddAttribute(31, "disabled", !isReady);
                 paper.AddAttribute(32, "class", "mud-button-root mud-button mud-button-filled mud-button-filled-primary mud-elevation-0");
@@ -167,16 +167,16 @@ public class AdminLoginForm : ComponentBase
 
                 // JavaScript 함수 호출: 로그인 폼 이벤트 리스너 등록
                 await Js.InvokeVoidAsync("peltedorAdminSession.bindLoginForm");
-                
+
+                // 이벤트 핸들러 등록 완료 후 폼 제출 가능 상태로 설정
+                isReady = true;
             }
             catch
             {
-                // JavaScript 호출 실패 시 조용히 처리
+                // JavaScript 호출 실패 시 제출 버튼은 비활성 상태로 유지
             }
             finally
             {
-                // 이벤트 핸들러 등록 완료 후 폼 제출 가능 상태로 설정
-                isReady = true;
                 // StateHasChanged is required here because changes made in OnAfterRenderAsync do
                 // not trigger a render on their own.
                 StateHasChanged();

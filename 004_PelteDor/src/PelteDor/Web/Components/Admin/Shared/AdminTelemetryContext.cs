@@ -59,9 +59,9 @@ public class AdminTelemetryContext : ComponentBase
 
     private string GetRoute()
     {
-        // The path keeps any query string or fragment, so "/admin/blog?page=2" misses the exact
-        // matches and reaches the dynamic rules.
-        var relativePath = Navigation.ToBaseRelativePath(Navigation.Uri);
+        // The query string and fragment are cut off, so "/admin/blog?page=2" still meets the exact
+        // match for "/admin/blog".
+        var relativePath = Navigation.ToBaseRelativePath(Navigation.Uri).Split('?', '#')[0];
         if (!string.IsNullOrWhiteSpace(relativePath))
             return "/" + relativePath.TrimStart('/');
         return "/";

@@ -45,9 +45,12 @@ public class CommonCodeSelect : ComponentBase
             _loadedGroup = group;
             // An empty or blank group clears the list without calling the client; otherwise the
             // codes are sorted by SortOrder, and ties by CodeName.
-            items = string.IsNullOrWhiteSpace(group)
+            var codes = string.IsNullOrWhiteSpace(group)
                 ? new List<CommonCode>()
                 : (await CommonCodeClient.GetByGroupAsync(group)).OrderBy(x => x.SortOrder).ThenBy(x => x.CodeName).ToList();
+            // A group asked for while this fetch ran wins; its codes are not overwritten.
+            if (string.Equals(group, _loadedGroup, StringComparison.OrdinalIgnoreCase))
+                items = codes;
         }
     }
 

@@ -87,7 +87,10 @@ public partial class AnnouncementEdit : ComponentBase
                 if (entity != null)
                     Snackbar.Add("공지사항이 저장되었습니다.", Severity.Success);
                 else
+                {
                     Snackbar.Add("저장 실패", Severity.Error);
+                    return;
+                }
             }
             else
             {
@@ -95,11 +98,14 @@ public partial class AnnouncementEdit : ComponentBase
                 if (entity != null)
                     Snackbar.Add("공지사항이 저장되었습니다.", Severity.Success);
                 else
+                {
                     Snackbar.Add("저장 실패", Severity.Error);
+                    return;
+                }
             }
 
-            // Navigation happens even when the client returns null, so the error snackbar is shown
-            // on the list page.
+            // Only a saved announcement leaves the page; on a null result the user stays on the
+            // form to retry.
             Navigation.NavigateTo("/peltedor/admin/announcements");
         }
         catch (Exception ex)

@@ -107,6 +107,10 @@ public class BlogCreate : ComponentBase
         {
             Snackbar.Add(ex.Message, Severity.Error);
         }
+        catch (Exception ex)
+        {
+            Snackbar.Add($"저장 실패: {ex.Message}", Severity.Error);
+        }
     }
 
     /// <summary>

@@ -67,11 +67,12 @@ public partial class BlogList
             // example, 41 posts at 20 per page give 3 pages, and 0 posts give 1.
             totalPages = Math.Max(1, (int)Math.Ceiling(totalPosts / (double)PageSize));
         }
-        catch
+        catch (Exception ex)
         {
             posts = new List<BlogPostResponseDto>();
             totalPosts = 0;
             totalPages = 1;
+            Snackbar.Add($"포스트 로드 실패: {ex.Message}", Severity.Error);
         }
         isLoading = false;
     }

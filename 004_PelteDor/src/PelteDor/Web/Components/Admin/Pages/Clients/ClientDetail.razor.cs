@@ -93,7 +93,15 @@ public partial class ClientDetail
 
     private async Task DeleteConsultation(int id)
     {
-        await ConsultingClient.DeleteAsync(id);
+        try
+        {
+            await ConsultingClient.DeleteAsync(id);
+        }
+        catch (Exception ex)
+        {
+            Snackbar.Add(ex.Message, Severity.Error);
+            return;
+        }
         // Reload from the server rather than removing the item locally, so the list reflects
         // stored data.
         await LoadAll();

@@ -256,15 +256,16 @@ public class ClientEdit : ComponentBase
             {
                 var result = await ClientClient.UpdateAsync(Id.Value, dto);
                 Snackbar.Add(result != null ? "고객 정보가 수정되었습니다." : "수정에 실패했습니다.", result != null ? Severity.Success : Severity.Error);
+                if (result == null) return;
             }
             else
             {
                 var result = await ClientClient.CreateAsync(dto);
                 Snackbar.Add(result != null ? "고객이 등록되었습니다." : "등록에 실패했습니다.", result != null ? Severity.Success : Severity.Error);
+                if (result == null) return;
             }
-            // Navigation happens whether the service returned a result or null, so a failed save
-            // still leaves the page; only a thrown exception keeps the user on the form with the
-            // entered data.
+            // Only a saved client leaves the page; a null result or a thrown exception keeps the
+            // user on the form with the entered data.
             Navigation.NavigateTo("/peltedor/admin/clients");
         }
         catch (Exception ex) { Snackbar.Add("저장 실패: " + ex.Message, Severity.Error); }

@@ -89,8 +89,8 @@ var idx = ordered.IndexOf(item);
 if (idx < 0 || idx >= ordered.Count - 1) return;
 var next = ordered[idx + 1];
 var tmp = item.SortOrder; item.SortOrder = next.SortOrder; next.SortOrder = tmp;
-// Same tie rule as moving up: equal orders 5 and 5 become item 5, next 6.
-if (item.SortOrder == next.SortOrder) next.SortOrder = item.SortOrder + 1;
+// Ties are broken as when moving up, so that item sorts last: equal orders 5 and 5 become item 6, next 5.
+if (item.SortOrder == next.SortOrder) item.SortOrder = next.SortOrder + 1;
 try
 {
 await FaqClient.UpdateAsync(item.Id, item);

@@ -24,6 +24,7 @@ namespace PelteDor.Web.Components.Admin.Pages.Inquiries
 
         private Inquiry? inquiry;
         private string adminMemo = "";
+        private bool isLoading = true;
 
         [Parameter] public int InquiryId { get; set; }
 
@@ -37,6 +38,7 @@ namespace PelteDor.Web.Components.Admin.Pages.Inquiries
             // A missing inquiry or a null memo becomes an empty string, so the text field and the
             // save call never receive null.
             adminMemo = inquiry?.AdminMemo ?? "";
+            isLoading = false;
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
@@ -61,8 +63,8 @@ namespace PelteDor.Web.Components.Admin.Pages.Inquiries
             {
                 // Uses sequence 30 so this branch never shares a number with the back button (10)
                 // or the grid (20). The diff then treats them as different frames when the inquiry
-                // appears or disappears.
-                AddText(builder, 30, "문의를 찾을 수 없습니다.");
+                // appears or disappears. While the lookup is still running, only the header shows.
+                if (!isLoading) AddText(builder, 30, "문의를 찾을 수 없습니다.");
                 return;
             }
 

@@ -41,6 +41,9 @@ public class InquiryList : ComponentBase
     [Inject]
     private IInquiryBrowserClient InquiryClient { get; set; } = default!;
 
+    [Inject]
+    private ISnackbar Snackbar { get; set; } = default!;
+
     /// <summary>
     /// The tab to open first, as the dashboard's "?status=new" link asks.
     /// </summary>
@@ -135,9 +138,10 @@ public class InquiryList : ComponentBase
             // Copied to a list so the tabs can read it as an IReadOnlyList.
             allInquiries = items.Concat(more).ToList();
         }
-        catch
+        catch (Exception ex)
         {
             allInquiries = [];
+            Snackbar.Add($"문의 로드 실패: {ex.Message}", Severity.Error);
         }
         finally
         {

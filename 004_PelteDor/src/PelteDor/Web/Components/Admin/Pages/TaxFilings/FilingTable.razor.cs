@@ -16,6 +16,8 @@ public partial class FilingTable : ComponentBase
 
     private async Task MarkFiled(TaxFiling filing)
     {
+        // A failed update puts the row's status back, so the list shows what the server stored.
+        var previousStatus = filing.Status;
         try
         {
             // The status is set on the row's own object before sending, because UpdateAsync takes
@@ -33,6 +35,7 @@ public partial class FilingTable : ComponentBase
             }
             else
             {
+                filing.Status = previousStatus;
                 Snackbar.Add("처리 실패", Severity.Error);
             }
         }
@@ -40,6 +43,7 @@ public partial class FilingTable : ComponentBase
         {
             // Any exception raised during the update is shown to staff as an error notice instead
             // of propagating.
+            filing.Status = previousStatus;
             Snackbar.Add($"오류: {ex.Message}", Severity.Error);
         }
     }

@@ -38,8 +38,8 @@ public class ConsultingActivityBrowserClient : IConsultingActivityBrowserClient
     }
 
     /// <summary>
-    /// All methods log and swallow exceptions; reads fall back to empty lists, writes to 0 or a
-    /// silent return.
+    /// Reads and creates log and swallow exceptions, falling back to empty lists or 0; updates and
+    /// deletes log and rethrow, so the caller can report the failure.
     /// </summary>
     public async Task<List<ConsultingActivity>> GetAllAsync(CancellationToken ct = default)
     {
@@ -121,7 +121,7 @@ public class ConsultingActivityBrowserClient : IConsultingActivityBrowserClient
     }
 
     /// <summary>
-    /// Failures are logged only; the caller gets no signal that the update did not apply.
+    /// Failures are logged and rethrown, so the caller knows the update did not apply.
     /// </summary>
     public async Task UpdateAsync(int id, string? outcome = null, DateTime? nextFollowupDate = null, CancellationToken ct = default)
     {
@@ -136,11 +136,12 @@ public class ConsultingActivityBrowserClient : IConsultingActivityBrowserClient
         catch (Exception ex)
         {
             _logger.LogError(ex, "Failed to update consulting activity {Id}", id);
+            throw;
         }
     }
 
     /// <summary>
-    /// Like UpdateAsync, a failed delete is logged and otherwise ignored.
+    /// Like UpdateAsync, a failed delete is logged and rethrown.
     /// </summary>
     public async Task DeleteAsync(int id, CancellationToken ct = default)
     {
@@ -153,6 +154,7 @@ public class ConsultingActivityBrowserClient : IConsultingActivityBrowserClient
         catch (Exception ex)
         {
             _logger.LogError(ex, "Failed to delete consulting activity {Id}", id);
+            throw;
         }
     }
 }
