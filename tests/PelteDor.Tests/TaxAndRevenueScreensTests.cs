@@ -85,6 +85,24 @@ public class TaxAndRevenueScreensTests : IClassFixture<WebFixture>
     }
 
     [Fact]
+    public async Task FilingSchedules_CountDownToTheDueDateShiftedPastTheWeekend()
+    {
+        var schedules = new TaxFilingScheduleBrowserClient(api, tokens, NullLogger<TaxFilingScheduleBrowserClient>.Instance);
+        var clientId = await NewClientAsync("주말마감고객");
+        var today = DateTime.Today;
+        var saturday = today.AddDays(7 + ((int)DayOfWeek.Saturday - (int)today.DayOfWeek + 7) % 7);
+        await schedules.CreateAsync(clientId, "부가가치세", saturday, saturday.Year);
+        var effective = BusinessDayCalculator.GetEffectiveDueDate(DateOnly.FromDateTime(saturday));
+        await using var ctx = Screen(services => services.AddSingleton<ITaxFilingScheduleBrowserClient>(schedules));
+        ctx.Render<MudPopoverProvider>();
+
+        var page = ctx.Render<TaxFilingSchedules>();
+
+        var expected = $"{effective:yyyy-MM-dd}(D-{effective.DayNumber - DateOnly.FromDateTime(today).DayNumber})";
+        page.WaitForAssertion(() => Assert.Contains(expected, page.FindAll("tbody tr").Single(r => r.TextContent.Contains("주말마감고객")).TextContent));
+    }
+
+    [Fact]
     public async Task TaxProfiles_CreateUpdateAndDelete()
     {
         var profiles = new TaxProfileBrowserClient(api, tokens, NullLogger<TaxProfileBrowserClient>.Instance);

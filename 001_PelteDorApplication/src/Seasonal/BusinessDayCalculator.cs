@@ -81,13 +81,13 @@ public static class BusinessDayCalculator
     }
 
     /// <summary>
-    /// Uses local time and the raw due date with no business-day shift. Past due dates give
-    /// negative values.
+    /// Uses local time and counts to the effective due date, the one the screens show beside it.
+    /// Past due dates give negative values.
     /// </summary>
     public static int GetDday(DateOnly dueDate)
     {
         var today = DateOnly.FromDateTime(DateTime.Now);
-        return dueDate.DayNumber - today.DayNumber;
+        return GetEffectiveDueDate(dueDate).DayNumber - today.DayNumber;
     }
 
     private static bool IsBusinessDay(DateOnly date)
