@@ -105,6 +105,9 @@ public class LowerPartsTests : IClassFixture<DatabaseFixture>
         Assert.Equal(new DateOnly(2026, 2, 19), BusinessDayCalculator.GetEffectiveBusinessDate(new DateOnly(2026, 2, 14)));
         Assert.Equal(6, BusinessDayCalculator.GetBusinessDayDiff(new DateOnly(2026, 2, 14), new DateOnly(2026, 2, 13)));
         Assert.Equal(new DateOnly(2026, 3, 3), BusinessDayCalculator.GetEffectiveDueDate(new DateOnly(2026, 3, 1)));
+        // 2027-03-01 falls on a Monday, so the Tuesday after it is an ordinary business day.
+        Assert.Equal(new DateOnly(2027, 3, 2), BusinessDayCalculator.GetEffectiveDueDate(new DateOnly(2027, 3, 2)));
+        Assert.Equal(1, PelteDor.Application.Utils.BusinessDayCalculator.GetDday(new DateOnly(2027, 3, 2), new DateOnly(2027, 3, 1)));
 
         var today = DateTime.Today;
         var season = TaxSeasonCalendar.Seasons.FirstOrDefault(s =>

@@ -35,7 +35,6 @@ public static class BusinessDayCalculator
         new(2027, 2, 8),
         new(2027, 2, 9),
         new(2027, 3, 1),
-        new(2027, 3, 2),
         new(2027, 5, 5),
         new(2027, 5, 13),
         new(2027, 6, 6),
@@ -50,7 +49,7 @@ public static class BusinessDayCalculator
         new(2027, 10, 10),
         new(2027, 10, 11),
         new(2027, 12, 25),
-        new(2027, 12, 26),
+        new(2027, 12, 27), // 크리스마스 대체공휴일
     };
 
     /// <summary>

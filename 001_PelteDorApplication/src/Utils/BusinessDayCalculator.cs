@@ -45,9 +45,9 @@ public static class BusinessDayCalculator
         // 신정
         new DateOnly(2027, 1, 1),
 
-        // 설날 연휴 (2/6~9) + 삼일절 (3/1~2)
+        // 설날 연휴 (2/6~9) + 삼일절 (3/1)
         new DateOnly(2027, 2, 6), new DateOnly(2027, 2, 7), new DateOnly(2027, 2, 8), new DateOnly(2027, 2, 9),
-        new DateOnly(2027, 3, 1), new DateOnly(2027, 3, 2),
+        new DateOnly(2027, 3, 1),
 
         // 어린이날 (5/5) + 5/13
         new DateOnly(2027, 5, 5),
@@ -64,9 +64,9 @@ public static class BusinessDayCalculator
         new DateOnly(2027, 9, 14), new DateOnly(2027, 9, 15), new DateOnly(2027, 9, 16),
         new DateOnly(2027, 10, 3), new DateOnly(2027, 10, 4),
 
-        // 한글날 (10/9~11) + 성탄절 (12/25~26)
+        // 한글날 (10/9~11) + 성탄절 (12/25, 대체 12/27)
         new DateOnly(2027, 10, 9), new DateOnly(2027, 10, 10), new DateOnly(2027, 10, 11),
-        new DateOnly(2027, 12, 25), new DateOnly(2027, 12, 26),
+        new DateOnly(2027, 12, 25), new DateOnly(2027, 12, 27),
     };
 
     /// <summary>마감일이 주말/공휴일이면 다음 영업일로 이동.</summary>
