@@ -57,10 +57,11 @@ builder.Host.UseSerilog((context, config) =>
 
     // Telegram Error 알림 싱크 조건부 추가 (토큰 및 ChatId 존재 시에만)
     var telegramToken = context.Configuration["Telegram:BotToken"];
-    // SystemChatId takes precedence and ChatId is only the fallback. Without a token and a
-    // non-empty chat id, no chat sink is added at all.
-    var telegramChatId = context.Configuration["Telegram:SystemChatId"]
-        ?? context.Configuration["Telegram:ChatId"];
+    // SystemChatId takes precedence and ChatId is the fallback, also for an empty SystemChatId.
+    // Without a token and a non-empty chat id, no chat sink is added at all.
+    var telegramChatId = context.Configuration["Telegram:SystemChatId"] is { Length: > 0 } systemChatId
+        ? systemChatId
+        : context.Configuration["Telegram:ChatId"];
     // Only Error and Fatal events reach the chat. Information and Warning stay in console and
     // file.
     if (!string.IsNullOrEmpty(telegramToken) && !string.IsNullOrEmpty(telegramChatId))

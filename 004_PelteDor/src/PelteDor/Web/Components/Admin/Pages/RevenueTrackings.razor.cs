@@ -437,6 +437,7 @@ public class RevenueTrackings : ComponentBase
         catch (Exception ex)
         {
             Snackbar.Add($"데이터 로드 실패: {ex.Message}", Severity.Error);
+            revenues ??= new List<RevenueTracking>();
         }
     }
 

@@ -468,6 +468,7 @@ public class TaxFilingSchedules : ComponentBase
         catch (Exception ex)
         {
             Snackbar.Add($"데이터 로드 실패: {ex.Message}", Severity.Error);
+            schedules ??= new List<TaxFilingSchedule>();
         }
     }
 

@@ -59,7 +59,8 @@ public class TokenRefreshHandler : DelegatingHandler
                 request.Headers.Authorization =
                     new AuthenticationHeaderValue("Bearer", newTokens.AccessToken);
                 // The same HttpRequestMessage is sent a second time; a request with body content
-                // may not be resendable.
+                // may not be resendable. The refused response is released first.
+                response.Dispose();
                 response = await base.SendAsync(request, cancellationToken);
             }
             else

@@ -133,6 +133,8 @@ public partial class BlogList
         {
             Snackbar.Add("포스트가 삭제되었습니다.", Severity.Success);
             await LoadPosts();
+            // A post that leaves the last page alone steps back to the page before it.
+            if (currentPage > totalPages) { currentPage = totalPages; await LoadPosts(); }
         }
     }
 
@@ -147,6 +149,8 @@ public partial class BlogList
         {
             Snackbar.Add("포스트가 복원되었습니다.", Severity.Success);
             await LoadPosts();
+            // A post that leaves the last page alone steps back to the page before it.
+            if (currentPage > totalPages) { currentPage = totalPages; await LoadPosts(); }
         }
     }
 
