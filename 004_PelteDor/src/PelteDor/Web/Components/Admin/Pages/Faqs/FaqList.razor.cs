@@ -89,7 +89,7 @@ var idx = ordered.IndexOf(item);
 if (idx < 0 || idx >= ordered.Count - 1) return;
 var next = ordered[idx + 1];
 var tmp = item.SortOrder; item.SortOrder = next.SortOrder; next.SortOrder = tmp;
-// Ties are broken as when moving up, so that item sorts last: equal orders 5 and 5 become item 6, next 5.
+// Ties are broken as when moving up, so that item sorts after next: equal orders 5 and 5 become item 6, next 5.
 if (item.SortOrder == next.SortOrder) item.SortOrder = next.SortOrder + 1;
 try
 {
