@@ -22,5 +22,5 @@ for provider in Google Naver Kakao; do
 done
 export Authentication__Google__UserInformationEndpoint=$stub_url/google/userinfo \
   Authentication__Naver__UserInformationEndpoint=$stub_url/naver/me Authentication__Kakao__UserInformationEndpoint=$stub_url/kakao/me
-cd 004_PelteDor
+cd src/PelteDor.Web
 ASPNETCORE_ENVIRONMENT=Development dotnet run --no-build --project PelteDor.Web.csproj --urls http://127.0.0.1:5080
