@@ -27,14 +27,14 @@ public class MigrationRunner
         using var conn = new NpgsqlConnection(_connectionString);
         await conn.OpenAsync();
 
-        using var checkTableCmd = conn.CreateCommand();
-        checkTableCmd.CommandText = @"
+        using var createTableCmd = conn.CreateCommand();
+        createTableCmd.CommandText = @"
             CREATE TABLE IF NOT EXISTS schema_migrations (
                 version VARCHAR(50) PRIMARY KEY,
                 description VARCHAR(500),
                 installed_on TIMESTAMPTZ DEFAULT NOW()
             );";
-        await checkTableCmd.ExecuteNonQueryAsync();
+        await createTableCmd.ExecuteNonQueryAsync();
     }
 
     private async Task ExecutePendingMigrationsAsync()
@@ -78,17 +78,17 @@ public class MigrationRunner
         var migrations = new List<Migration>();
         // The first folder that exists wins. If neither folder exists, the scripts are read from
         // embedded resources instead, and files and resources are never mixed.
-        var migrationFiles = new[]
+        var migrationsFolder = new[]
         {
             "./migrations",
             "/home/deploy/peltedor_active/migrations"
         }.FirstOrDefault(Directory.Exists);
 
-        if (migrationFiles != null && Directory.Exists(migrationFiles))
+        if (migrationsFolder != null && Directory.Exists(migrationsFolder))
         {
             // Only names matching "V*.sql" are read, and files without an underscore never reach
             // this point safely.
-            var files = Directory.GetFiles(migrationFiles, "V*.sql")
+            var files = Directory.GetFiles(migrationsFolder, "V*.sql")
                 .OrderBy(x => x);
 
             foreach (var file in files)
