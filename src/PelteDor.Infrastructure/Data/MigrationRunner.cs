@@ -162,7 +162,7 @@ public class MigrationRunner
 
             Console.WriteLine($"✓ Migration {migration.Version} executed");
         }
-        catch (PostgresException ex) when (ex.SqlState == "42P07")
+        catch (PostgresException ex) when (ex.SqlState == PostgresErrorCodes.DuplicateTable)
         {
             // Relation already exists - migration already applied
             Console.WriteLine($"ℹ Migration {migration.Version} already applied");
