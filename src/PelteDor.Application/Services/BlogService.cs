@@ -77,7 +77,7 @@ public class BlogService
         var result = await repository.CreateAsync(post, ct);
         // Keeps the admin dashboard from showing stale counts; the cache key must match the one
         // the reader uses.
-        memoryCache.Remove("admin-dashboard-summary");
+        memoryCache.Remove(AdminDashboardService.CacheKey);
         return result;
     }
 
@@ -106,7 +106,7 @@ public class BlogService
     public async Task UpdateAsync(BlogPost post, CancellationToken ct = default)
     {
         await repository.UpdateAsync(post, ct);
-        memoryCache.Remove("admin-dashboard-summary");
+        memoryCache.Remove(AdminDashboardService.CacheKey);
     }
 
     public async Task<BlogPost?> UpdateAsync(int id, DTOs.CreateBlogPostDto dto, CancellationToken ct = default)
@@ -136,19 +136,19 @@ public class BlogService
     public async Task DeleteAsync(int id, CancellationToken ct = default)
     {
         await repository.DeleteAsync(id, ct);
-        memoryCache.Remove("admin-dashboard-summary");
+        memoryCache.Remove(AdminDashboardService.CacheKey);
     }
 
     public async Task ArchiveAsync(int id, CancellationToken ct = default)
     {
         await repository.ArchiveAsync(id, ct);
-        memoryCache.Remove("admin-dashboard-summary");
+        memoryCache.Remove(AdminDashboardService.CacheKey);
     }
 
     public async Task RestoreAsync(int id, CancellationToken ct = default)
     {
         await repository.RestoreAsync(id, ct);
-        memoryCache.Remove("admin-dashboard-summary");
+        memoryCache.Remove(AdminDashboardService.CacheKey);
     }
 
     public async Task IncrementViewCountAsync(int id, CancellationToken ct = default)

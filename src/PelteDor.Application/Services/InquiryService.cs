@@ -71,7 +71,7 @@ public class InquiryService
 
         // Clears the cached admin summary so the next read includes the new inquiry. Every method
         // that changes inquiries removes this same key.
-        _memoryCache.Remove("admin-dashboard-summary");
+        _memoryCache.Remove(AdminDashboardService.CacheKey);
         return inquiryId;
     }
 
@@ -136,7 +136,7 @@ public class InquiryService
         inquiry.AdminMemo = dto.AdminMemo;
 
         await _repository.UpdateAsync(inquiry, ct);
-        _memoryCache.Remove("admin-dashboard-summary");
+        _memoryCache.Remove(AdminDashboardService.CacheKey);
         return inquiry;
     }
 
@@ -176,13 +176,13 @@ public class InquiryService
             newStatus,
             changedBy,
             ct);
-        _memoryCache.Remove("admin-dashboard-summary");
+        _memoryCache.Remove(AdminDashboardService.CacheKey);
     }
 
     public async Task DeleteAsync(int id, CancellationToken ct = default)
     {
         await _repository.DeleteAsync(id, ct);
-        _memoryCache.Remove("admin-dashboard-summary");
+        _memoryCache.Remove(AdminDashboardService.CacheKey);
     }
 
     private static int NormalizePage(int page) => Math.Max(1, page);
