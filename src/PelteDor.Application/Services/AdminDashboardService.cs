@@ -51,7 +51,7 @@ public class AdminDashboardService
         // after another.
         var recentInquiriesTask = _inquiryService.GetPagedAsync(1, 5, ct: ct);
         var thisMonthTask = _inquiryService.CountThisMonthAsync(ct);
-        var newTask = _inquiryService.CountByStatusAsync("new", ct);
+        var newTask = _inquiryService.CountByStatusAsync(InquiryStatusMapper.StatusNew, ct);
         var statsTask = _blogService.GetStatsAsync(ct);
 
         var (recentInquiries, _) = await recentInquiriesTask;
@@ -97,8 +97,8 @@ public class AdminDashboardService
             return cached;
 
         var total = await _inquiryService.CountByDateRangeAsync(startDate, endDate, ct);
-        var consulting = await _inquiryService.CountByStatusAndDateAsync("consulting", startDate, endDate, ct);
-        var contracted = await _inquiryService.CountByStatusAndDateAsync("contracted", startDate, endDate, ct);
+        var consulting = await _inquiryService.CountByStatusAndDateAsync(InquiryStatusMapper.StatusConsulting, startDate, endDate, ct);
+        var contracted = await _inquiryService.CountByStatusAndDateAsync(InquiryStatusMapper.StatusContracted, startDate, endDate, ct);
 
         var result = new
         {

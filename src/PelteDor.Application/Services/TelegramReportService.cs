@@ -49,7 +49,7 @@ public class TelegramReportService
         var end = date.ToDateTime(TimeOnly.MaxValue, DateTimeKind.Utc);
 
         var newInquiries = await _inquiryService.CountByDateRangeAsync(start, end, ct);
-        var pendingInquiries = await _inquiryService.CountByStatusAsync("new", ct);
+        var pendingInquiries = await _inquiryService.CountByStatusAsync(InquiryStatusMapper.StatusNew, ct);
         var newClients = await _clientService.CountCreatedAtRangeAsync(start, end, ct);
         var pendingTaxFilings = await _taxFilingScheduleService.GetPendingCountAsync(ct);
         var pendingPayments = await _revenueTrackingService.GetPendingPaymentsAsync(ct);
