@@ -51,7 +51,7 @@ public class InquiryService
             ServiceType = serviceType ?? "기타",
             Message = message.Trim(),
             IpAddress = ipAddress,
-            Status = InquiryStatusMapper.ToStorageValue(PelteDor.Domain.Enums.InquiryStatus.New),
+            Status = InquiryStatusMapper.ToStorageValue(InquiryStatus.New),
             CreatedAt = DateTime.UtcNow
         };
         var inquiryId = await _repository.CreateAsync(inquiry, ct);
