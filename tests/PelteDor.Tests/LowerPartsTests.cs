@@ -103,7 +103,7 @@ public class LowerPartsTests : IClassFixture<DatabaseFixture>
     public void BusinessDays_SkipWeekendsAndHolidays_AndTheSeasonCountsDownToIt()
     {
         Assert.Equal(new DateOnly(2026, 2, 19), BusinessDayCalculator.GetEffectiveBusinessDate(new DateOnly(2026, 2, 14)));
-        Assert.Equal(6, BusinessDayCalculator.GetBusinessDayDiff(new DateOnly(2026, 2, 14), new DateOnly(2026, 2, 13)));
+        Assert.Equal(6, BusinessDayCalculator.GetDaysUntilEffectiveDate(new DateOnly(2026, 2, 14), new DateOnly(2026, 2, 13)));
         Assert.Equal(new DateOnly(2026, 3, 3), BusinessDayCalculator.GetEffectiveDueDate(new DateOnly(2026, 3, 1)));
         // 2027-03-01 falls on a Monday, so the Tuesday after it is an ordinary business day.
         Assert.Equal(new DateOnly(2027, 3, 2), BusinessDayCalculator.GetEffectiveDueDate(new DateOnly(2027, 3, 2)));
@@ -117,7 +117,7 @@ public class LowerPartsTests : IClassFixture<DatabaseFixture>
         if (current is not null)
         {
             var end = new DateOnly(today.Year, season!.EndMonth, season.EndDay);
-            Assert.Equal(BusinessDayCalculator.GetBusinessDayDiff(end, DateOnly.FromDateTime(today)), current.DaysUntilDeadline);
+            Assert.Equal(BusinessDayCalculator.GetDaysUntilEffectiveDate(end, DateOnly.FromDateTime(today)), current.DaysUntilDeadline);
             Assert.DoesNotContain("{n}", current.UrgencyBadge);
         }
     }

@@ -260,7 +260,7 @@ public class TaxAndRevenueScreensTests : IClassFixture<WebFixture>
 
         // On 1 January the count runs to 25 January moved to a business day, as on the home page.
         var year = DateTime.Today.Year;
-        var days = BusinessDayCalculator.GetBusinessDayDiff(new DateOnly(year, 1, 25), new DateOnly(year, 1, 1));
+        var days = BusinessDayCalculator.GetDaysUntilEffectiveDate(new DateOnly(year, 1, 25), new DateOnly(year, 1, 1));
         Assert.Contains($"부가세 신고 마감 D-{days}", page.Markup);
         Assert.DoesNotContain("{n}", page.Markup);
     }

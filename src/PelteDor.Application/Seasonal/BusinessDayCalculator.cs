@@ -68,7 +68,7 @@ public static class BusinessDayCalculator
     /// Only date is moved to a business day, and referenceDate is used as given. With the example
     /// above and a reference of 2026-02-13, the result is 6.
     /// </summary>
-    public static int GetBusinessDayDiff(DateOnly date, DateOnly referenceDate)
+    public static int GetDaysUntilEffectiveDate(DateOnly date, DateOnly referenceDate)
     {
         var effectiveDate = GetEffectiveBusinessDate(date);
         return (effectiveDate.DayNumber - referenceDate.DayNumber);

@@ -22,11 +22,11 @@ public class SeasonalMarketingService
 
             if (today >= start && today <= end)
             {
-                // The displayed deadline is moved to an effective business date, while the
-                // countdown is a business-day difference measured from the raw end date.
+                // The displayed deadline is moved to an effective business date, and the
+                // countdown counts the days to that same date, computed from the raw end date.
                 var effectiveDeadline = Seasonal.BusinessDayCalculator.GetEffectiveBusinessDate(DateOnly.FromDateTime(end))
                                             .ToDateTime(TimeOnly.MinValue);
-                var daysUntilDeadline = Seasonal.BusinessDayCalculator.GetBusinessDayDiff(DateOnly.FromDateTime(end), DateOnly.FromDateTime(today));
+                var daysUntilDeadline = Seasonal.BusinessDayCalculator.GetDaysUntilEffectiveDate(DateOnly.FromDateTime(end), DateOnly.FromDateTime(today));
 
                 return new CurrentSeasonDto
                 {
