@@ -89,7 +89,7 @@ public class TaxProfileController : ControllerBase
 
     // 신고기한 임박 고객 조회
     [HttpGet("upcoming-filings")]
-    public async Task<IActionResult> GetUpcomingFiliings([FromQuery] int daysAhead = 30)
+    public async Task<IActionResult> GetUpcomingFilings([FromQuery] int daysAhead = 30)
     {
         try
         {
