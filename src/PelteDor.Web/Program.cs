@@ -116,7 +116,7 @@ builder.Services.AddSession(options =>
 });
 builder.Services.AddDistributedMemoryCache();
 
-var cs = builder.Configuration.GetConnectionString("Default")
+var connectionString = builder.Configuration.GetConnectionString("Default")
          ?? throw new InvalidOperationException("Missing connection string");
 
 // JWT authentication
@@ -473,7 +473,7 @@ using (var scope = app.Services.CreateScope())
         // Migrations run before the app serves requests. Outside development a failure is rethrown
         // and startup aborts.
         var connFactory = scope.ServiceProvider.GetRequiredService<PelteDor.Domain.Interfaces.IDbConnectionFactory>();
-        var migrator = new MigrationRunner(cs, connFactory);
+        var migrator = new MigrationRunner(connectionString, connFactory);
         await migrator.RunAsync();
         // The first operator account comes from settings (AdminAccount:Username/Password).
         await scope.ServiceProvider.GetRequiredService<AuthService>().EnsureAdminAccountAsync();
