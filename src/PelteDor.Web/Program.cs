@@ -147,14 +147,14 @@ var portalAuth = builder.Services.AddAuthentication(opts =>
         ValidateIssuerSigningKey = true,
         IssuerSigningKey = new Microsoft.IdentityModel.Tokens.SymmetricSecurityKey(key),
         ValidateIssuer = true,
-        ValidIssuer = "peltedor-admin",
+        ValidIssuer = AuthService.Issuer,
         ValidateAudience = true,
-        ValidAudience = "peltedor-admin-client",
+        ValidAudience = AuthService.Audience,
         ValidateLifetime = true,
         ClockSkew = TimeSpan.FromMinutes(1)
     };
 })
-.AddCookie("PortalCookie", opts =>
+.AddCookie(PortalAuthService.CookieScheme, opts =>
 {
     opts.Cookie.Name = "PelteDor.Portal.Auth";
     opts.Cookie.HttpOnly = true;
