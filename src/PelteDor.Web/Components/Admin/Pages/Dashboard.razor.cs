@@ -174,7 +174,7 @@ public class Dashboard : ComponentBase
         builder.OpenComponent<MudButton>(6);
         builder.AddComponentParameter(7, "Variant", Variant.Filled);
         builder.AddComponentParameter(8, "Color", MudBlazor.Color.Primary);
-        builder.AddComponentParameter(9, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 13h-6v6h-2v-6H5v-2h6V5h2v6h6v2z\"/>");
+        builder.AddComponentParameter(9, "StartIcon", Icons.Material.Filled.Add);
         builder.AddComponentParameter(10, "Href", "/peltedor/admin/blog/create");
         builder.AddAttribute(11, "ChildContent", (RenderFragment)(button => button.AddContent(12, "새 포스트 작성")));
         builder.CloseComponent();

@@ -17,10 +17,10 @@ namespace PelteDor.Web.Components.Admin.Pages;
 [TaxFilingSchedules.WebAssemblyWithoutPrerenderingAttribute]
 public class TaxFilingSchedules : ComponentBase
 {
-    private const string AddIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 13h-6v6h-2v-6H5v-2h6V5h2v6h6v2z\"/>";
-    private const string EmptyIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M9.31 17l2.44-2.44L14.19 17l1.06-1.06-2.44-2.44 2.44-2.44L14.19 10l-2.44 2.44L9.31 10l-1.06 1.06 2.44 2.44-2.44 2.44L9.31 17zM19 3h-1V1h-2v2H8V1H6v2H5c-1.11 0-1.99.9-1.99 2L3 19c0 1.1.89 2 2 2h14c1.1 0 2-.9 2-2V5c0-1.1-.9-2-2-2zm0 16H5V8h14v11z\"/>";
-    private const string CompleteIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M12 2C6.48 2 2 6.48 2 12s4.48 10 10 10 10-4.48 10-10S17.52 2 12 2zm-2 15-5-5 1.41-1.41L10 14.17l7.59-7.59L19 8l-9 9z\"/>";
-    private const string DeleteIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM19 4h-3.5l-1-1h-5l-1 1H5v2h14V4z\"/>";
+    private const string AddIcon = Icons.Material.Filled.Add;
+    private const string EmptyIcon = Icons.Material.Filled.EventBusy;
+    private const string CompleteIcon = Icons.Material.Filled.CheckCircle;
+    private const string DeleteIcon = Icons.Material.Filled.Delete;
 
     [Inject]
     private IDialogService DialogService { get; set; } = default!;

@@ -101,7 +101,7 @@ public class AdminCrudPageShell : ComponentBase
         // the section's layout place it beside the title block.
         builder.OpenComponent<MudButton>(20);
         builder.AddComponentParameter(21, "Variant", Variant.Outlined);
-        builder.AddComponentParameter(22, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 6.41L17.59 5 12 10.59 6.41 5 5 6.41 10.59 12 5 17.59 6.41 19 12 13.41 17.59 19 19 17.59 13.41 12z\"/>");
+        builder.AddComponentParameter(22, "StartIcon", Icons.Material.Filled.Close);
         // The callback is rebound on every render, so a replaced OnCancel takes effect at the next
         // render; without a delegate the click does nothing.
         builder.AddComponentParameter(23, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, OnCancel));

@@ -17,7 +17,7 @@ public class AdminEmptyState : ComponentBase
     /// 아이콘 추가: https://icon-sets.iconify.design/mdi
     /// </summary>
     [Parameter, EditorRequired] public string Icon { get; set; } =
-        "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M12 2C6.48 2 2 6.48 2 12s4.48 10 10 10 10-4.48 10-10S17.52 2 12 2zm1 15h-2v-6h2v6zm0-8h-2V7h2v2z\"/>";
+        Icons.Material.Filled.Info;
     
     /// <summary>
     /// 표시할 안내 메시지(필수, 기본값: 빈 문자열)

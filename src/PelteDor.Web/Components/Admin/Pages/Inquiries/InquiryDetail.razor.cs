@@ -20,7 +20,7 @@ namespace PelteDor.Web.Components.Admin.Pages.Inquiries
         /// strings.
         /// </summary>
         private const string BackIcon =
-            "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M20 11H7.83l5.59-5.59L12 4l-8 8 8 8 1.41-1.41L7.83 13H20v-2z\"/>";
+            Icons.Material.Filled.ArrowBack;
 
         private Inquiry? inquiry;
         private string adminMemo = "";

@@ -15,7 +15,7 @@ namespace PelteDor.Web.Components.Admin.Pages.Inquiries;
 [InquiryList.WebAssemblyWithoutPrerenderAttribute]
 public class InquiryList : ComponentBase
 {
-    private const string AddIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 13h-6v6h-2v-6H5v-2h6V5h2v6h6v2z\"/>";
+    private const string AddIcon = Icons.Material.Filled.Add;
 
     /// <summary>
     /// Empty status on the first tab is passed to InquiryTable like any other value; the other
