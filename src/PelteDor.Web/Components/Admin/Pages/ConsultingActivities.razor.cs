@@ -388,8 +388,7 @@ public class ConsultingActivities : ComponentBase
         {
             // Activities are assigned before clients load, so if the client call fails the grid
             // still shows the activities, with empty client cells.
-            var actResult = await ActivityClient.GetAllAsync();
-            activities = actResult;
+            activities = await ActivityClient.GetAllAsync();
 
             // Only the first page of up to 1000 clients is fetched; the map and the client picker
             // both rely on this list.

@@ -371,8 +371,7 @@ public class SeasonSimulator : ComponentBase
 
         // Counted to the deadline moved to its effective business date, as the home page
         // (SeasonalMarketingService) counts; on the end day itself this gives 0, shown as D-0.
-        var daysTotal = BusinessDayCalculator.GetBusinessDayDiff(DateOnly.FromDateTime(endDate), DateOnly.FromDateTime(date));
-        var daysLeft = daysTotal;
+        var daysLeft = BusinessDayCalculator.GetBusinessDayDiff(DateOnly.FromDateTime(endDate), DateOnly.FromDateTime(date));
         // The "{n}" placeholder is always filled in, as on the home page.
         var badgeText = season.UrgencyBadge.Replace("{n}", daysLeft.ToString());
 

@@ -74,8 +74,7 @@ public class AnnouncementBrowserClient : IAnnouncementBrowserClient
         try
         {
             EnsureAuthHeader();
-            var announcement = await _http.GetFromJsonAsync<Announcement>($"announcement/{id}", ct);
-            return announcement;
+            return await _http.GetFromJsonAsync<Announcement>($"announcement/{id}", ct);
         }
         catch (HttpRequestException ex)
         {

@@ -48,9 +48,7 @@ public class BlogBrowserClient : IBlogBrowserClient
         // Page and size are inserted as given with no range check, so validating them is left to
         // the API.
         var response = await _http.GetFromJsonAsync<PagedResponse>($"blog/admin?page={page}&pageSize={pageSize}", ct);
-        var result = response != null ? (response.Data, response.Total) : (new List<BlogPostResponseDto>(), 0);
-        
-        return (result.Item1, result.Item2);
+        return response != null ? (response.Data, response.Total) : (new List<BlogPostResponseDto>(), 0);
     }
 
     /// <summary>
@@ -60,17 +58,13 @@ public class BlogBrowserClient : IBlogBrowserClient
     {
         EnsureAuthHeader();
         var response = await _http.GetFromJsonAsync<PagedResponse>($"blog/admin/archived?page={page}&pageSize={pageSize}", ct);
-        var result = response != null ? (response.Data, response.Total) : (new List<BlogPostResponseDto>(), 0);
-        
-        return (result.Item1, result.Item2);
+        return response != null ? (response.Data, response.Total) : (new List<BlogPostResponseDto>(), 0);
     }
 
     public async Task<BlogPostResponseDto?> GetByIdAsync(int id, CancellationToken ct = default)
     {
         EnsureAuthHeader();
-        var post = await _http.GetFromJsonAsync<BlogPostResponseDto>($"blog/admin/{id}", ct);
-        
-        return post;
+        return await _http.GetFromJsonAsync<BlogPostResponseDto>($"blog/admin/{id}", ct);
     }
 
     public async Task<BlogPostResponseDto?> CreateAsync(CreateBlogPostDto dto, CancellationToken ct = default)

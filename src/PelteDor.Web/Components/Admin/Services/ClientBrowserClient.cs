@@ -61,8 +61,7 @@ public class ClientBrowserClient : IClientBrowserClient
             if (!string.IsNullOrEmpty(search)) url += $"&search={Uri.EscapeDataString(search)}";
             var response = await _http.GetFromJsonAsync<ClientPagedResponse>(url, ct);
             // A null body gives an empty list and a total of 0.
-            var result = response != null ? (response.Data, response.Total) : (new List<Client>(), 0);
-            return (result.Item1, result.Item2);
+            return response != null ? (response.Data, response.Total) : (new List<Client>(), 0);
         }
         catch (HttpRequestException ex)
         {
@@ -76,8 +75,7 @@ public class ClientBrowserClient : IClientBrowserClient
         try
         {
             EnsureAuthHeader();
-            var client = await _http.GetFromJsonAsync<Client>($"client/{id}", ct);
-            return client;
+            return await _http.GetFromJsonAsync<Client>($"client/{id}", ct);
         }
         catch (HttpRequestException ex)
         {

@@ -95,8 +95,7 @@ public class TaxFilingBrowserClient : ITaxFilingBrowserClient
         try
         {
             EnsureAuthHeader();
-            var filing = await _http.GetFromJsonAsync<TaxFiling>($"taxfiling/{id}", ct);
-            return filing;
+            return await _http.GetFromJsonAsync<TaxFiling>($"taxfiling/{id}", ct);
         }
         catch (HttpRequestException ex)
         {

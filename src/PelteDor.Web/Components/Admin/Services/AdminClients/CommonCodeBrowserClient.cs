@@ -101,8 +101,7 @@ public class CommonCodeBrowserClient : ICommonCodeBrowserClient
         try
         {
             EnsureAuthHeader();
-            var response = await _httpClient.GetFromJsonAsync<CommonCode>($"{BaseUrl}/{group}/{value}", ct);
-            return response;
+            return await _httpClient.GetFromJsonAsync<CommonCode>($"{BaseUrl}/{group}/{value}", ct);
         }
         catch (Exception ex)
         {

@@ -64,8 +64,7 @@ public class ContractBrowserClient : IContractBrowserClient
             EnsureAuthHeader();
             // A 404 or other non-success status throws inside GetFromJsonAsync, so a missing
             // contract and a network failure both come back as null.
-            var result = await _httpClient.GetFromJsonAsync<PelteDor.Domain.Entities.Contract>($"{BaseUrl}/{id}", ct);
-            return result;
+            return await _httpClient.GetFromJsonAsync<PelteDor.Domain.Entities.Contract>($"{BaseUrl}/{id}", ct);
         }
         catch (Exception ex)
         {
@@ -436,8 +435,7 @@ public class TaxFilingScheduleBrowserClient : ITaxFilingScheduleBrowserClient
         try
         {
             EnsureAuthHeader();
-            var result = await _httpClient.GetFromJsonAsync<PelteDor.Domain.Entities.TaxFilingSchedule>($"{BaseUrl}/{id}", ct);
-            return result;
+            return await _httpClient.GetFromJsonAsync<PelteDor.Domain.Entities.TaxFilingSchedule>($"{BaseUrl}/{id}", ct);
         }
         catch (Exception ex)
         {
