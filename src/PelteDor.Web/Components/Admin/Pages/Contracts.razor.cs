@@ -467,7 +467,7 @@ namespace PelteDor.Web.Components.Admin.Pages
 
                 // Load Clients for dropdown
                 var clientResult = await ClientClient.GetPagedAsync(1, 1000);
-                clients = clientResult.Item1.ToList();
+                clients = clientResult.Items.ToList();
                 // ToDictionary throws on a duplicate Id; that exception is caught below and
                 // reported as a load failure, leaving clientMap as it was before this call.
                 clientMap = clients.ToDictionary(c => c.Id, GetClientDisplayName);

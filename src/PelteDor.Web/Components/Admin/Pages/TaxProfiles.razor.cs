@@ -397,10 +397,10 @@ public class TaxProfiles : ComponentBase
             // grid still shows profiles, while clients and clientMap keep their previous contents.
             profiles = await TaxProfileClient.GetAllAsync();
 
-            // Only the first page of up to 1000 clients is fetched; Item1 holds the items of that
+            // Only the first page of up to 1000 clients is fetched; Items holds the clients of that
             // page.
             var clientResponse = await ClientClient.GetPagedAsync(page: 1, pageSize: 1000);
-            clients = clientResponse.Item1.ToList();
+            clients = clientResponse.Items.ToList();
             // ToDictionary throws on a duplicate client Id. The catch below turns that into the
             // load-failure message.
             clientMap = clients.ToDictionary(c => c.Id, GetClientDisplayName);
