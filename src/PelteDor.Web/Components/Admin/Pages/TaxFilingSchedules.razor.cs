@@ -32,7 +32,7 @@ public class TaxFilingSchedules : ComponentBase
     private IClientBrowserClient ClientClient { get; set; } = default!;
 
     [Inject]
-    private ITaxFilingScheduleBrowserClient TaxFilingClient { get; set; } = default!;
+    private ITaxFilingScheduleBrowserClient ScheduleClient { get; set; } = default!;
 
     [CascadingParameter]
     private Task<Microsoft.AspNetCore.Components.Authorization.AuthenticationState>? AuthStateTask { get; set; }
@@ -456,7 +456,7 @@ public class TaxFilingSchedules : ComponentBase
         {
             // Schedules are assigned before clients load, so if the client call fails the grid
             // still shows rows, just without client names.
-            schedules = await TaxFilingClient.GetAllAsync();
+            schedules = await ScheduleClient.GetAllAsync();
             // Only the first page of up to 1000 clients is loaded; both the select list and the
             // name map are limited to that page.
             var (items, _) = await ClientClient.GetPagedAsync(1, 1000);
@@ -526,7 +526,7 @@ public class TaxFilingSchedules : ComponentBase
             // no clients were loaded.
             if (scheduleForm.ClientId == null) return;
 
-            var success = await TaxFilingClient.CreateAsync(
+            var id = await ScheduleClient.CreateAsync(
                 scheduleForm.ClientId.Value,
                 scheduleForm.FilingType,
                 scheduleForm.DueDate ?? DateTime.Today,
@@ -534,7 +534,7 @@ public class TaxFilingSchedules : ComponentBase
 
             // Success is judged by a positive return value; zero or a negative value is reported
             // as a registration failure.
-            if (success > 0)
+            if (id > 0)
             {
                 Snackbar.Add($"신고 일정이 추가되었습니다.", Severity.Success);
                 // The form is reset before reloading so the default client comes from the current
@@ -556,7 +556,7 @@ public class TaxFilingSchedules : ComponentBase
     {
         try
         {
-            await TaxFilingClient.MarkCompletedAsync(id);
+            await ScheduleClient.MarkCompletedAsync(id);
             Snackbar.Add("신고 일정이 완료 처리되었습니다.", Severity.Success);
             // If the completed schedule is the one open in the editor, the editor returns to
             // create mode so it does not show an outdated status.
@@ -585,7 +585,7 @@ public class TaxFilingSchedules : ComponentBase
 
         try
         {
-            await TaxFilingClient.DeleteAsync(id);
+            await ScheduleClient.DeleteAsync(id);
             Snackbar.Add("신고 일정이 삭제되었습니다.", Severity.Success);
             // Resetting before the reload keeps the editor from holding a schedule that no longer
             // exists.
