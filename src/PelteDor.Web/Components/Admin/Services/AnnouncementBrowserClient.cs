@@ -6,7 +6,6 @@ using System.Net.Http.Json;
 using System.Text.Json;
 using Microsoft.Extensions.Logging;
 using PelteDor.Application.DTOs;
-using PelteDor.Application.Interfaces;
 using PelteDor.Domain.Entities;
 
 namespace PelteDor.Web.Components.Admin.Services;

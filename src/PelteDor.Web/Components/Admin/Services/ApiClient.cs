@@ -6,7 +6,6 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Logging;
-using PelteDor.Application.Interfaces;
 
 namespace PelteDor.Web.Components.Admin.Services;
 

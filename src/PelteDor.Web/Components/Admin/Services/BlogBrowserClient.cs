@@ -4,7 +4,6 @@ using System.Net.Http.Json;
 using System.Text.Json;
 using Microsoft.Extensions.Logging;
 using PelteDor.Application.DTOs;
-using PelteDor.Application.Interfaces;
 
 namespace PelteDor.Web.Components.Admin.Services;
 

@@ -1,2 +1,0 @@
-// Imported by the admin services; it declares no types yet.
-namespace PelteDor.Application.Interfaces { }
