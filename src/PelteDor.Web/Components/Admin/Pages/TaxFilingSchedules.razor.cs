@@ -17,10 +17,10 @@ namespace PelteDor.Web.Components.Admin.Pages;
 [TaxFilingSchedules.WebAssemblyWithoutPrerenderingAttribute]
 public class TaxFilingSchedules : ComponentBase
 {
-    private const string AddIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 13h-6v6h-2v-6H5v-2h6V5h2v6h6v2z\"/>";
-    private const string EmptyIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M9.31 17l2.44-2.44L14.19 17l1.06-1.06-2.44-2.44 2.44-2.44L14.19 10l-2.44 2.44L9.31 10l-1.06 1.06 2.44 2.44-2.44 2.44L9.31 17zM19 3h-1V1h-2v2H8V1H6v2H5c-1.11 0-1.99.9-1.99 2L3 19c0 1.1.89 2 2 2h14c1.1 0 2-.9 2-2V5c0-1.1-.9-2-2-2zm0 16H5V8h14v11z\"/>";
-    private const string CompleteIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M12 2C6.48 2 2 6.48 2 12s4.48 10 10 10 10-4.48 10-10S17.52 2 12 2zm-2 15-5-5 1.41-1.41L10 14.17l7.59-7.59L19 8l-9 9z\"/>";
-    private const string DeleteIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM19 4h-3.5l-1-1h-5l-1 1H5v2h14V4z\"/>";
+    private const string AddIcon = Icons.Material.Filled.Add;
+    private const string EmptyIcon = Icons.Material.Filled.EventBusy;
+    private const string CompleteIcon = Icons.Material.Filled.CheckCircle;
+    private const string DeleteIcon = Icons.Material.Filled.Delete;
 
     [Inject]
     private IDialogService DialogService { get; set; } = default!;
@@ -32,7 +32,7 @@ public class TaxFilingSchedules : ComponentBase
     private IClientBrowserClient ClientClient { get; set; } = default!;
 
     [Inject]
-    private ITaxFilingScheduleBrowserClient TaxFilingClient { get; set; } = default!;
+    private ITaxFilingScheduleBrowserClient ScheduleClient { get; set; } = default!;
 
     [CascadingParameter]
     private Task<Microsoft.AspNetCore.Components.Authorization.AuthenticationState>? AuthStateTask { get; set; }
@@ -456,7 +456,7 @@ public class TaxFilingSchedules : ComponentBase
         {
             // Schedules are assigned before clients load, so if the client call fails the grid
             // still shows rows, just without client names.
-            schedules = await TaxFilingClient.GetAllAsync();
+            schedules = await ScheduleClient.GetAllAsync();
             // Only the first page of up to 1000 clients is loaded; both the select list and the
             // name map are limited to that page.
             var (items, _) = await ClientClient.GetPagedAsync(1, 1000);
@@ -526,7 +526,7 @@ public class TaxFilingSchedules : ComponentBase
             // no clients were loaded.
             if (scheduleForm.ClientId == null) return;
 
-            var success = await TaxFilingClient.CreateAsync(
+            var id = await ScheduleClient.CreateAsync(
                 scheduleForm.ClientId.Value,
                 scheduleForm.FilingType,
                 scheduleForm.DueDate ?? DateTime.Today,
@@ -534,7 +534,7 @@ public class TaxFilingSchedules : ComponentBase
 
             // Success is judged by a positive return value; zero or a negative value is reported
             // as a registration failure.
-            if (success > 0)
+            if (id > 0)
             {
                 Snackbar.Add($"신고 일정이 추가되었습니다.", Severity.Success);
                 // The form is reset before reloading so the default client comes from the current
@@ -556,7 +556,7 @@ public class TaxFilingSchedules : ComponentBase
     {
         try
         {
-            await TaxFilingClient.MarkCompletedAsync(id);
+            await ScheduleClient.MarkCompletedAsync(id);
             Snackbar.Add("신고 일정이 완료 처리되었습니다.", Severity.Success);
             // If the completed schedule is the one open in the editor, the editor returns to
             // create mode so it does not show an outdated status.
@@ -585,7 +585,7 @@ public class TaxFilingSchedules : ComponentBase
 
         try
         {
-            await TaxFilingClient.DeleteAsync(id);
+            await ScheduleClient.DeleteAsync(id);
             Snackbar.Add("신고 일정이 삭제되었습니다.", Severity.Success);
             // Resetting before the reload keeps the editor from holding a schedule that no longer
             // exists.

@@ -6,7 +6,6 @@ using System.Net.Http.Json;
 using System.Text.Json;
 using Microsoft.Extensions.Logging;
 using PelteDor.Application.DTOs;
-using PelteDor.Application.Interfaces;
 using PelteDor.Domain.Entities;
 
 namespace PelteDor.Web.Components.Admin.Services;
@@ -74,8 +73,7 @@ public class AnnouncementBrowserClient : IAnnouncementBrowserClient
         try
         {
             EnsureAuthHeader();
-            var announcement = await _http.GetFromJsonAsync<Announcement>($"announcement/{id}", ct);
-            return announcement;
+            return await _http.GetFromJsonAsync<Announcement>($"announcement/{id}", ct);
         }
         catch (HttpRequestException ex)
         {
