@@ -158,8 +158,12 @@ public class ContentScreensTests : IClassFixture<WebFixture>
         var start = navigation.Uri;
         var edit = ctx.Render<AnnouncementEdit>();
 
-        edit.Find("input").Change("거절될 공지");
-        edit.FindAll("button").Single(b => b.TextContent.Trim() == "저장").Click();
+        // MudBlazor renders again once the display types load, so a stale button is looked up once more.
+        edit.WaitForAssertion(() =>
+        {
+            edit.Find("input").Change("거절될 공지");
+            edit.FindAll("button").Single(b => b.TextContent.Trim() == "저장").Click();
+        });
 
         snackbar.WaitForAssertion(() => Assert.Contains("저장 실패", snackbar.Markup));
         // The button reads 저장 again once the save has run to its end.
